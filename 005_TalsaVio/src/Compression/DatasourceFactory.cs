@@ -1,0 +1,27 @@
+using System.Xml;
+using TalsaVio;
+using TalsaVio.XML;
+using TalsaVio.Settings.FieldDatasources;
+using TalsaVio.Settings.FieldDataSources;
+
+namespace Compression
+{
+	internal class DatasourceFactory
+	{
+		public static IFieldDatasourceSetting CreateDatasourceSetting (XmlNode node, string key)
+		{
+			string valueType = node.SelectAttribute ("value_type", "").ToLower ();
+
+			string datasourceType = valueType.ToLower ();
+
+			if (datasourceType == StringTable.Lookup (31400))
+			{
+				FieldDbDatasourceSetting dbDatasourceSetting = new FieldDbDatasourceSetting ();
+				dbDatasourceSetting.ReadFromXml (node, key);
+				return dbDatasourceSetting;
+			}
+
+			return null;
+		}
+	}
+}

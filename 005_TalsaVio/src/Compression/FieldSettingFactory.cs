@@ -1,0 +1,28 @@
+using System.Xml;
+using System;
+using TalsaVio.Settings.Field;
+
+namespace Compression
+{
+    internal class FieldSettingFactory
+    {
+        public static IFieldSetting ReadFieldSetting(XmlNode node, string key)
+        {
+            string type = node.ReadString("Type", "").ToLower().ToLower();
+
+            switch (type)
+            {
+                case "textfieldsetting":
+                    TextFieldSetting textFieldSetting = new TextFieldSetting();
+                    textFieldSetting.ReadFromXml(node, key);
+                    return textFieldSetting;                   
+                case "photofieldsetting":
+                    PhotoFieldSetting photoFieldSetting = new PhotoFieldSetting();
+                    photoFieldSetting.ReadFromXml(node, key);
+                    return photoFieldSetting;                    
+            }
+
+            return null;
+        }
+    }
+}

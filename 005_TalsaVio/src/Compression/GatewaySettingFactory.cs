@@ -1,0 +1,38 @@
+using System.Xml;
+using TalsaVio;
+using TalsaVio.XML;
+using TalsaVio.Settings.Gateway;
+using System;
+
+namespace Compression
+{
+
+    internal class GatewaySettingFactory
+    {
+        public static IGatewaySetting CreateGatewaySetting(XmlNode node, string key)
+        {
+            IGatewaySetting result = null;
+            string deviceOs = node.GetStringValue("deviceos", "").ToLower();
+
+            switch (deviceOs)
+            {
+                case ("wmdesktop"):
+                    WMDCGatewaySetting wgs = new WMDCGatewaySetting();
+                    wgs.ReadFromXml(node, key);
+                    return wgs;
+
+                case ("ftpgateway"):
+                    FTPGatewaySetting fgs = new FTPGatewaySetting();
+                    fgs.ReadFromXml(node, key);
+                    return fgs;
+
+                case ("dropboxgateway"):
+                    DropboxGatewaySetting dgs = new DropboxGatewaySetting();
+                    dgs.ReadFromXml(node, key);
+                    return dgs;
+            }
+
+            return result;
+        }
+    }
+}

@@ -1,0 +1,70 @@
+using System.Xml;
+using TalsaVio.Settings.General;
+using TalsaVio.XML;
+
+
+namespace TalsaVio.Settings.DataLayout
+{
+    /// <summary>
+    /// Encapsulates an instance of a layout data column that represents a delimiter.
+    /// </summary>
+    public class DelimiterColumnSetting : ILayoutColumnSetting
+    {
+        #region Properties
+
+        private string delimiter;
+        /// <summary>
+        /// Gets or sets the delimiter.
+        /// </summary>
+        public string Delimiter
+        {
+            get { return delimiter; }
+            set { delimiter = value; }
+        }
+
+        #endregion
+
+
+        #region ILayoutColumnSetting implementation
+
+        /// <summary>
+        /// Gets the class name.
+        /// </summary>
+        public string GetClassName
+        {
+            get { return this.GetType().Name; }
+        }
+
+        /// <summary>
+        /// Writes this instance to an XML document.
+        /// </summary>
+        /// <param name="writer">The XmlTextWriter that points to the xml file. Cannot be null.</param>
+        /// <param name="key">Ignored.</param>
+        public void WriteToXml(XmlWriter writer, string key)
+        {
+            key = "";
+
+            writer.WriteStartElement(StrStandardXmlElements.COLUMN);
+            writer.WriteAttributeString(StrStandardXmlElements.CLASSNAME_ATTRIBUTE, GetClassName);
+
+            VelvimexXmlEncryptedWriter encWriter = new VelvimexXmlEncryptedWriter(writer);
+            encWriter.WriteElement(StrStandardXmlElements.COL_DELIMITER_ELEMENT, Delimiter, key);
+
+            writer.WriteEndElement();
+        }
+
+        /// <summary>
+        /// Reads this instance from an XML node.
+        /// </summary>
+        /// <param name="node">The XmlNode that represents the delimiter column layout settings. Cannot be null.</param>
+        /// <param name="key">Ignored.</param>
+        public void ReadFromXml(XmlNode node, string key)
+        {
+            key = "";
+
+            this.Delimiter = _VelvimexXmlDecryptedReader.ReadString(node, StrStandardXmlElements.COL_DELIMITER_ELEMENT, "", key);
+        }
+
+        #endregion
+    }
+}

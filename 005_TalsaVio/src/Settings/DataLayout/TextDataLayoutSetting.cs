@@ -1,0 +1,67 @@
+using System.Collections.Generic;
+using TalsaVio.XML;
+using System.Xml;
+using System;
+
+namespace TalsaVio.Settings.DataLayout
+{
+	public class TextDataLayoutSetting : IDataLayoutSetting
+	{
+		public TextDataLayoutSetting()
+		{
+			Type = "Text";
+			AppendTextQualificationToText = false;
+			DataLayoutColumns = new List<ILayoutColumnSetting>();
+		}
+
+		public bool AppendTextQualificationToText { get; set; }
+
+	    public string Type { get; set; }
+
+		public string GetClassName 
+		{
+			get 
+			{
+			    return GetType().Name;
+			}
+		}
+
+		public List<ILayoutColumnSetting> DataLayoutColumns { get; set; }
+
+		public void WriteToXml(XmlWriter writer, string key = "")
+		{
+		    var manager = new VelvimexXmlEncryptedWriter(writer);
+
+		    key = "";
+
+			writer.WriteStartElement("layout");
+				writer.WriteAttributeString("type", "Text");
+				manager.WriteElementString("appendTextQualificationToText", Convert.ToString(AppendTextQualificationToText), key);
+				writer.WriteStartElement("columns");
+					foreach (var col in DataLayoutColumns)
+					{
+						col.WriteToXml(writer, key);
+					}
+				writer.WriteEndElement();
+			writer.WriteEndElement(); //layout
+		}
+
+		public void ReadFromXml(XmlNode node, string key = "")
+		{
+			Type = XmlNodeHelper.GetAttributeValue(node, "type", "Text", key);
+
+				AppendTextQualificationToText = XmlNodeHelper.GetBoolValue(node, "appendTextQualificationToText", false, key);
+
+			key = "";
+
+			var columns = node.SelectNodes("columns/column");
+
+			foreach (XmlNode col in columns)
+			{
+				var colSettings = XmlFileLoadHelper.CreateColSetting(col, key);
+				if (colSettings != null)
+					DataLayoutColumns.Add(colSettings);
+			}
+		}
+	}
+}

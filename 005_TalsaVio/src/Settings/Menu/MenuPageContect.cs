@@ -1,0 +1,24 @@
+using System.Collections.Generic;
+using TalsaVio.Settings.Field;
+
+namespace TalsaVio.Settings.Menu
+{
+    public class MenuPageContect
+    {
+        private IMenuPage menuPage;
+        private List<IBaseFieldSetting> fieldSettings;
+
+        public IMenuPage MenuPage
+        {
+            get { return menuPage; }
+            set { menuPage = value; }
+        }
+
+        public List<IBaseFieldSetting> FieldSettings
+        {
+            get { return fieldSettings; }
+            set { fieldSettings = value; }
+        }
+ 
+    }
+}
