@@ -26,7 +26,7 @@ namespace TalsaVio.ADF
 				writer.WriteAttributeString("MinLength", Convert.ToString(manager.Criteria.MinLength));
 
 				writer.WriteStartElement("OnlyThese");
-				foreach (var onlyThese in manager.Criteria.OnlyThese)
+				foreach (var onlyThese in manager.Criteria.AimCodeIdentifiers)
 				{
 					writer.WriteStartElement("Barcode");
 					writer.WriteAttributeString("Value", onlyThese);
@@ -44,10 +44,10 @@ namespace TalsaVio.ADF
 					{
 						var conv = action as ForwardCurrentStringToFields;
 
-						writer.WriteAttributeString("Enabled", Convert.ToString(conv.Enabled));
+						writer.WriteAttributeString("Enabled", Convert.ToString(conv.SkipIfDataIsEmpty));
 						writer.WriteAttributeString("Type", typeof(ForwardCurrentStringToFields).Name);
 						writer.WriteStartElement("Fields");
-						foreach (var field in conv.Fields)
+						foreach (var field in conv.FieldGuids)
 						{
 							writer.WriteStartElement("Field");
 							writer.WriteAttributeString("Value", field);
@@ -61,9 +61,9 @@ namespace TalsaVio.ADF
 						var conv = action as ForwardOriginalValueToFields;
 
 						writer.WriteAttributeString("Type", typeof(ForwardOriginalValueToFields).Name);
-						writer.WriteAttributeString("Enabled", Convert.ToString(conv.Enabled));
+						writer.WriteAttributeString("Enabled", Convert.ToString(conv.SkipIfDataIsEmpty));
 						writer.WriteStartElement("Fields");
-						foreach (var field in conv.Fields)
+						foreach (var field in conv.FieldGuids)
 						{
 							writer.WriteStartElement("Field");
 							writer.WriteAttributeString("Value", field);
@@ -77,7 +77,7 @@ namespace TalsaVio.ADF
 						var conv = action as SkipAhead;
 
 						writer.WriteAttributeString("Type", typeof(SkipAhead).Name);
-						writer.WriteAttributeString("Skip", Convert.ToString(conv.CharacterCount));
+						writer.WriteAttributeString("Skip", Convert.ToString(conv.CharactersToSkip));
 					}
 
 					if (action is SkipBack)
@@ -85,7 +85,7 @@ namespace TalsaVio.ADF
 						var conv = action as SkipBack;
 
 						writer.WriteAttributeString("Type", typeof(SkipBack).Name);
-						writer.WriteAttributeString("Skip", Convert.ToString(conv.CharacterCount));
+						writer.WriteAttributeString("Skip", Convert.ToString(conv.CharactersToSkipBack));
 					}
 
 					if (action is SkipToStart)
@@ -98,7 +98,7 @@ namespace TalsaVio.ADF
 						var conv = action as MoveTo;
 
 						writer.WriteAttributeString("Type", typeof(MoveTo).Name);
-						exWriter.WriteAttributeStringBase64("MovePos", Convert.ToString(conv.MovePos));
+						exWriter.WriteAttributeStringBase64("MovePos", Convert.ToString(conv.MoveToString));
 					}
 
 					if (action is MovePast)
@@ -106,7 +106,7 @@ namespace TalsaVio.ADF
 						var conv = action as MovePast;
 
 						writer.WriteAttributeString("Type", typeof(MovePast).Name);
-						exWriter.WriteAttributeStringBase64("MovePos", Convert.ToString(conv.MovePos));
+						exWriter.WriteAttributeStringBase64("MovePos", Convert.ToString(conv.MovePastString));
 					}
 
 					if (action is SendRemaining)
@@ -119,7 +119,7 @@ namespace TalsaVio.ADF
 						var conv = action as SendString;
 
 						writer.WriteAttributeString("Type", typeof(SendString).Name);
-						exWriter.WriteAttributeStringBase64("String", conv.String);
+						exWriter.WriteAttributeStringBase64("String", conv.StringToSend);
 					}
 
 					if (action is SendGs1)
@@ -128,10 +128,10 @@ namespace TalsaVio.ADF
 
 						writer.WriteAttributeString("Type", typeof(SendGs1).Name);
 						exWriter.WriteAttributeStringBase64("FieldSeparator", Convert.ToString(conv.VariableLengthSplitter));
-						exWriter.WriteAttributeStringBase64("BarcodeSeparator", Convert.ToString(conv.BarcodeSeparator));
-						exWriter.WriteAttributeStringBase64("CaseSensitive", Convert.ToString(conv.CaseSensitive));
+						exWriter.WriteAttributeStringBase64("BarcodeSeparator", Convert.ToString(conv.IncludeApplicationIdentifier));
+						exWriter.WriteAttributeStringBase64("CaseSensitive", Convert.ToString(conv.CancelIfApplicationIdentifierNotFound));
 						writer.WriteStartElement("Barcodes");
-						foreach (var barcode in conv.Barcodes)
+						foreach (var barcode in conv.AiCodeIdentifierPriorityList)
 						{
 							writer.WriteStartElement("Barcode");
 							writer.WriteAttributeString("Barcode", barcode);
@@ -145,7 +145,7 @@ namespace TalsaVio.ADF
 						var conv = action as SendChar;
 
 						writer.WriteAttributeString("Type", typeof(SendChar).Name);
-						exWriter.WriteAttributeStringBase64("Char", Convert.ToString(conv.Char));
+						exWriter.WriteAttributeStringBase64("Char", Convert.ToString(conv.CharToSend));
 					}
 
 					if (action is SendNext)
@@ -153,7 +153,7 @@ namespace TalsaVio.ADF
 						var conv = action as SendNext;
 
 						writer.WriteAttributeString("Type", typeof(SendNext).Name);
-						writer.WriteAttributeString("Skip", Convert.ToString(conv.CharacterCount));
+						writer.WriteAttributeString("Skip", Convert.ToString(conv.CountToSend));
 					}
 
 					if (action is SendUpTo)
@@ -161,7 +161,7 @@ namespace TalsaVio.ADF
 						var conv = action as SendUpTo;
 
 						writer.WriteAttributeString("Type", typeof(SendUpTo).Name);
-						exWriter.WriteAttributeStringBase64("String", Convert.ToString(conv.Char));
+						exWriter.WriteAttributeStringBase64("String", Convert.ToString(conv.SendUpToString));
 					}
 
 					if (action is RemoveAllSpaces)
@@ -179,8 +179,8 @@ namespace TalsaVio.ADF
 						var conv = action as ReplaceString;
 
 						writer.WriteAttributeString("Type", typeof(ReplaceString).Name);
-						exWriter.WriteAttributeStringBase64("Old", Convert.ToString(conv.Old));
-						exWriter.WriteAttributeStringBase64("New", Convert.ToString(conv.New));
+						exWriter.WriteAttributeStringBase64("Old", Convert.ToString(conv.FromString));
+						exWriter.WriteAttributeStringBase64("New", Convert.ToString(conv.NewString));
 					}
 
 					if (action is StopReplaceString)
@@ -193,8 +193,8 @@ namespace TalsaVio.ADF
 						var conv = action as RemoveCharacters;
 
 						writer.WriteAttributeString("Type", typeof(RemoveCharacters).Name);
-						writer.WriteAttributeString("StartPos", Convert.ToString(conv.FromStart));
-						writer.WriteAttributeString("Count", Convert.ToString(conv.Count));
+						writer.WriteAttributeString("StartPos", Convert.ToString(conv.FromPosition));
+						writer.WriteAttributeString("Count", Convert.ToString(conv.ToPosition));
 					}
 
 					if (action is StopRemoveCharacters)
@@ -224,18 +224,18 @@ namespace TalsaVio.ADF
 				if (manager.ChildNodes.Count == 0)
 					return managers;
 
-				var enabled = Convert.ToBoolean(Util.XmlHelper.GetAttributeOrElementValue(manager, "Enabled", false));
+				var enabled = Convert.ToBoolean(XML.VelvimexXmlReader.ReadAttribute(manager, "Enabled", false));
 				var criteriaNode = manager.SelectSingleNode("Criteria");
 
-				var beginsWith = Util.XmlHelper.GetAttributeOrElementValue(criteriaNode, "StartsWith", "");
-				var endsWith = Util.XmlHelper.GetAttributeOrElementValue(criteriaNode, "EndsWith", "");
-				var maxLength = Convert.ToInt32(Util.XmlHelper.GetAttributeOrElementValue(criteriaNode, "MaxLength", "-1"));
-				var minLength = Convert.ToInt32(Util.XmlHelper.GetAttributeOrElementValue(criteriaNode, "MinLength", "-1"));
+				var beginsWith = XML.VelvimexXmlReader.ReadAttribute(criteriaNode, "StartsWith", "");
+				var endsWith = XML.VelvimexXmlReader.ReadAttribute(criteriaNode, "EndsWith", "");
+				var maxLength = Convert.ToInt32(XML.VelvimexXmlReader.ReadAttribute(criteriaNode, "MaxLength", "-1"));
+				var minLength = Convert.ToInt32(XML.VelvimexXmlReader.ReadAttribute(criteriaNode, "MinLength", "-1"));
 
 				var nodes = criteriaNode.SelectNodes("OnlyThese/Barcode");
 				var onlyThese = new List<string>();
 				foreach (XmlNode child in nodes)
-					onlyThese.Add(Util.XmlHelper.GetAttributeOrElementValue(child, "Value", ""));
+					onlyThese.Add(XML.VelvimexXmlReader.ReadAttribute(child, "Value", ""));
 
 				var rule = new ADFRuleManager(
 					new Criteria(onlyThese)
@@ -250,15 +250,15 @@ namespace TalsaVio.ADF
 
 				foreach (XmlNode action in manager.SelectNodes("Rule/Action"))
 				{
-					var ruleType = Util.XmlHelper.GetAttributeOrElementValue(action, "Type", "");
+					var ruleType = XML.VelvimexXmlReader.ReadAttribute(action, "Type", "");
 
 					if (ruleType.Equals(typeof(ForwardCurrentStringToFields).Name))
 					{
 						var fields = new List<String>();
 						foreach (XmlNode field in action.SelectNodes("Fields/Field"))
-							fields.Add(Util.XmlHelper.GetAttributeOrElementValue(field, "Value", ""));
+							fields.Add(XML.VelvimexXmlReader.ReadAttribute(field, "Value", ""));
 
-						var rEnabled = Convert.ToBoolean(Util.XmlHelper.GetAttributeOrElementValue(action, "Enabled", bool.TrueString));
+						var rEnabled = Convert.ToBoolean(XML.VelvimexXmlReader.ReadAttribute(action, "Enabled", bool.TrueString));
  
 						rule.AddAction(new ForwardCurrentStringToFields(fields, rEnabled));
 					}
@@ -267,23 +267,23 @@ namespace TalsaVio.ADF
 					{
 						var fields = new List<String>();
 						foreach (XmlNode field in action.SelectNodes("Fields/Field"))
-							fields.Add(Util.XmlHelper.GetAttributeOrElementValue(field, "Value", ""));
+							fields.Add(XML.VelvimexXmlReader.ReadAttribute(field, "Value", ""));
 
-						var rEnabled = Convert.ToBoolean(Util.XmlHelper.GetAttributeOrElementValue(action, "Enabled", bool.TrueString));
+						var rEnabled = Convert.ToBoolean(XML.VelvimexXmlReader.ReadAttribute(action, "Enabled", bool.TrueString));
 
 						rule.AddAction(new ForwardOriginalValueToFields(fields, rEnabled));
 					}
 
 					if (ruleType.Equals(typeof(SkipAhead).Name))
 					{
-						var skip = Convert.ToInt32(Util.XmlHelper.GetAttributeOrElementValue(action, "Skip", "-1"));
+						var skip = Convert.ToInt32(XML.VelvimexXmlReader.ReadAttribute(action, "Skip", "-1"));
 
 						rule.AddAction(new SkipAhead(skip));
 					}
 
 					if (ruleType.Equals(typeof(SkipBack).Name))
 					{
-						var skip = Convert.ToInt32(Util.XmlHelper.GetAttributeOrElementValue(action, "Skip", "-1"));
+						var skip = Convert.ToInt32(XML.VelvimexXmlReader.ReadAttribute(action, "Skip", "-1"));
 
 						rule.AddAction(new SkipBack(skip));
 					}
@@ -295,13 +295,13 @@ namespace TalsaVio.ADF
 
 					if (ruleType.Equals(typeof(MoveTo).Name))
 					{
-						var move = Util.XmlHelper.GetAttributeOrElementValueEx(action, "MovePos", "");
+						var move = XML.VelvimexXmlReader.ReadAttributeBase64(action, "MovePos", "");
 						rule.AddAction(new MoveTo(move));
 					}
 
 					if (ruleType.Equals(typeof(MovePast).Name))
 					{
-						var move = Util.XmlHelper.GetAttributeOrElementValueEx(action, "MovePos", "");
+						var move = XML.VelvimexXmlReader.ReadAttributeBase64(action, "MovePos", "");
 
 						rule.AddAction(new MovePast(move));
 					}
@@ -313,22 +313,22 @@ namespace TalsaVio.ADF
 
 					if (ruleType.Equals(typeof(SendString).Name))
 					{
-						var str = Util.XmlHelper.GetAttributeOrElementValueEx(action, "String", "");
+						var str = XML.VelvimexXmlReader.ReadAttributeBase64(action, "String", "");
 						rule.AddAction(new SendString(str));
 					}
 
 					if (ruleType.Equals(typeof(SendGs1).Name))
 					{
-						var sep = Util.XmlHelper.GetAttributeOrElementValueEx(action, "FieldSeparator", "");
-						var baSep = Convert.ToBoolean(Util.XmlHelper.GetAttributeOrElementValueEx(action, "BarcodeSeparator", bool.TrueString));
-						var caseSensitive = Convert.ToBoolean(Util.XmlHelper.GetAttributeOrElementValueEx(action, "CaseSensitive", bool.FalseString));
+						var sep = XML.VelvimexXmlReader.ReadAttributeBase64(action, "FieldSeparator", "");
+						var baSep = Convert.ToBoolean(XML.VelvimexXmlReader.ReadAttributeBase64(action, "BarcodeSeparator", bool.TrueString));
+						var caseSensitive = Convert.ToBoolean(XML.VelvimexXmlReader.ReadAttributeBase64(action, "CaseSensitive", bool.FalseString));
 						var barcodes = new List<string>();
 						var barcodeNodes = action.SelectNodes("Barcodes/Barcode");
 						if (barcodeNodes != null)
 						{
 							foreach (XmlNode barcode in barcodeNodes)
 							{
-								barcodes.Add(Util.XmlHelper.GetAttributeOrElementValue(barcode, "Barcode", ""));
+								barcodes.Add(XML.VelvimexXmlReader.ReadAttribute(barcode, "Barcode", ""));
 							}
 						}
 
@@ -340,21 +340,21 @@ namespace TalsaVio.ADF
 
 					if (ruleType.Equals(typeof(SendChar).Name))
 					{
-						var move = Util.XmlHelper.GetAttributeOrElementValueEx(action, "Char", "");
+						var move = XML.VelvimexXmlReader.ReadAttributeBase64(action, "Char", "");
 
 						rule.AddAction(new SendChar(Convert.ToChar(move)));
 					}
 
 					if (ruleType.Equals(typeof(SendNext).Name))
 					{
-						var move = Convert.ToInt32(Util.XmlHelper.GetAttributeOrElementValue(action, "Skip", "-1"));
+						var move = Convert.ToInt32(XML.VelvimexXmlReader.ReadAttribute(action, "Skip", "-1"));
 
 						rule.AddAction(new SendNext(move));
 					}
 
 					if (ruleType.Equals(typeof(SendUpTo).Name))
 					{
-						var move = Util.XmlHelper.GetAttributeOrElementValueEx(action, "String", "");
+						var move = XML.VelvimexXmlReader.ReadAttributeBase64(action, "String", "");
 						rule.AddAction(new SendUpTo(move));
 					}
 
@@ -370,8 +370,8 @@ namespace TalsaVio.ADF
 
 					if (ruleType.Equals(typeof(ReplaceString).Name))
 					{
-						var move = Util.XmlHelper.GetAttributeOrElementValueEx(action, "Old", "");
-						var newVal = Util.XmlHelper.GetAttributeOrElementValueEx(action, "New", "");
+						var move = XML.VelvimexXmlReader.ReadAttributeBase64(action, "Old", "");
+						var newVal = XML.VelvimexXmlReader.ReadAttributeBase64(action, "New", "");
 						rule.AddAction(new ReplaceString(move, newVal));
 					}
 
@@ -382,8 +382,8 @@ namespace TalsaVio.ADF
 
 					if (ruleType.Equals(typeof(RemoveCharacters).Name))
 					{
-						var pos = Convert.ToInt32(Util.XmlHelper.GetAttributeOrElementValue(action, "StartPos", "-1"));
-						var count = Convert.ToInt32(Util.XmlHelper.GetAttributeOrElementValue(action, "Count", "-1"));
+						var pos = Convert.ToInt32(XML.VelvimexXmlReader.ReadAttribute(action, "StartPos", "-1"));
+						var count = Convert.ToInt32(XML.VelvimexXmlReader.ReadAttribute(action, "Count", "-1"));
 						rule.AddAction(new RemoveCharacters(pos, count));
 					}
 

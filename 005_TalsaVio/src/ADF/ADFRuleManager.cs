@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using TalsaVio.ADF.Data;
 using TalsaVio.Barcodes.AimSymbology;
 namespace TalsaVio.ADF
 {
@@ -136,7 +135,7 @@ namespace TalsaVio.ADF
                     if (ActionExecuted != null)
                         ActionExecuted(this,
                             new RuleManagerActionEventArgs(action.GetType().Name, aimCodeIdentifier, originalValue, "",
-                                                           runningBuffer, result.Message, result.ResultState));
+                                                           runningBuffer, result.Message, result.ActionResult));
                     continue;
                 }
 
@@ -146,16 +145,16 @@ namespace TalsaVio.ADF
                     ExecutionResult actionResult;
 
                     var dataCopy = ((IDataCopy)action).Execute(this.aimCodeIdentifier, this.value, cursorPosition);
-                    runningBuffer += dataCopy.Data;
-                    switch (dataCopy.ResultState)
+                    runningBuffer += dataCopy.DataResult;
+                    switch (dataCopy.ActionResult)
                     {
                         case ActionResult.Error:
 
                             if (ActionExecuted != null)
                                 ActionExecuted(this,
                                     new RuleManagerActionEventArgs(action.GetType().Name, aimCodeIdentifier,
-                                                                   originalValue, dataCopy.Data, runningBuffer,
-                                                                   dataCopy.Message, dataCopy.ResultState));
+                                                                   originalValue, dataCopy.DataResult, runningBuffer,
+                                                                   dataCopy.Message, dataCopy.ActionResult));
 
                             actionResult = new ExecutionResult(this.originalValue, ActionResult.Error);
                             break;
@@ -164,8 +163,8 @@ namespace TalsaVio.ADF
                             if (ActionExecuted != null)
                                 ActionExecuted(this,
                                     new RuleManagerActionEventArgs(action.GetType().Name, aimCodeIdentifier,
-                                                                   originalValue, dataCopy.Data, runningBuffer,
-                                                                   dataCopy.Message, dataCopy.ResultState));
+                                                                   originalValue, dataCopy.DataResult, runningBuffer,
+                                                                   dataCopy.Message, dataCopy.ActionResult));
 
                             actionResult = new ExecutionResult(runningBuffer, ActionResult.ValueReturned);
                             break;
@@ -174,8 +173,8 @@ namespace TalsaVio.ADF
                             if (ActionExecuted != null)
                                 ActionExecuted(this,
                                     new RuleManagerActionEventArgs(action.GetType().Name, aimCodeIdentifier,
-                                                                   originalValue, dataCopy.Data, runningBuffer,
-                                                                   dataCopy.Message, dataCopy.ResultState));
+                                                                   originalValue, dataCopy.DataResult, runningBuffer,
+                                                                   dataCopy.Message, dataCopy.ActionResult));
                             continue;
                     }
 
@@ -187,7 +186,7 @@ namespace TalsaVio.ADF
                     if (action is IDataModificationRemove)
                     {
                         dataModificationRules.RemoveAll(
-                            x => x.GetType().Name == ((IDataModificationRemove)action).RuleName);
+                            x => x.GetType().Name == ((IDataModificationRemove)action).ClassNameToRemove);
                     }
                     else
                     {
@@ -203,12 +202,12 @@ namespace TalsaVio.ADF
                 foreach (var action1 in dataModificationRules)
                 {
                     var result = action1.Execute(this.aimCodeIdentifier, this.value, 0);
-                    this.value = result.ModifiedData;
+                    this.value = result.DataResult;
                     if (ActionExecuted != null)
                         ActionExecuted(this,
                             new RuleManagerActionEventArgs(action.GetType().Name, aimCodeIdentifier, originalValue,
-                                                           result.ModifiedData, runningBuffer, result.Message,
-                                                           result.ResultState));
+                                                           result.DataResult, runningBuffer, result.Message,
+                                                           result.ActionResult));
                 }
                 cursorPosition = 0;
                 continue;

@@ -34,6 +34,14 @@ namespace TalsaVio.ADF
         /// </summary>
         public bool CancelIfApplicationIdentifierNotFound { get { return _cancelIfApplicationIdentifierNotFound; } }
 
+        public SendGs1(List<string> aiCodeIdentifierPriorityList, bool includeApplicationIdentifier, bool cancelIfApplicationIdentifierNotFound)
+        {
+            _aiCodeIdentifierPriorityList = aiCodeIdentifierPriorityList;
+            _includeApplicationIdentifier = includeApplicationIdentifier;
+            _cancelIfApplicationIdentifierNotFound = cancelIfApplicationIdentifierNotFound;
+            _variableLengthSplitter = DefaultVariableLengthSplitter;
+        }
+
         public DataCopyResult Execute(string aimCodeIdentifier, string currentValue, int currentCursorPosition)
         {
             Gs1ApplicationIdentifier gs1ApplicationIdentifier = null;

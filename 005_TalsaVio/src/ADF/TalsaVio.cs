@@ -41,7 +41,10 @@ namespace TalsaVio.ADF
 	{
 		Success,
 		Error,
-		Cancel
+		Cancel,
+		Failed,
+		NoValueReturned,
+		ValueReturned
 	}
 }
 

@@ -19,7 +19,7 @@ namespace Compression
         /// <returns>An instance of the specified ILayoutColumnSetting class.</returns>
         public static ILayoutColumnSetting CreateColumnSetting(XmlNode node, string key)
         {
-            string classType = _VelvimexXmlDecryptedReader.ReadString(node, 
+            string classType = TalsaVio.XML.VelvimexXmlReader.ReadAttribute(node, 
                 StrStandardXmlElements.CLASSNAME_ATTRIBUTE, 
                 "").ToLower();
 
@@ -90,7 +90,7 @@ namespace Compression
         /// <returns>An instance of the specified IDataLayoutSetting class.</returns>
         public static IDataLayoutSetting CreateDataLayoutSetting(XmlNode node, string key)
         {
-            string layoutType = _VelvimexXmlDecryptedReader.ReadString(node, 
+            string layoutType = TalsaVio.XML.VelvimexXmlReader.ReadAttribute(node, 
                 StrStandardXmlElements.CLASSNAME_ATTRIBUTE, 
                 "").ToLower();
 

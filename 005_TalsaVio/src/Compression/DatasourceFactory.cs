@@ -10,7 +10,7 @@ namespace Compression
 	{
 		public static IFieldDatasourceSetting CreateDatasourceSetting (XmlNode node, string key)
 		{
-			string valueType = node.SelectAttribute ("value_type", "").ToLower ();
+			string valueType = TalsaVio.XML.VelvimexXmlReader.ReadAttribute(node, "value_type", "").ToLower ();
 
 			string datasourceType = valueType.ToLower ();
 

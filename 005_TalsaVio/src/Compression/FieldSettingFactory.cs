@@ -8,7 +8,7 @@ namespace Compression
     {
         public static IFieldSetting ReadFieldSetting(XmlNode node, string key)
         {
-            string type = node.ReadString("Type", "").ToLower().ToLower();
+            string type = TalsaVio.XML.VelvimexXmlReader.ReadAttribute(node, "Type", "").ToLower().ToLower();
 
             switch (type)
             {

@@ -12,7 +12,7 @@ namespace Compression
         public static IGatewaySetting CreateGatewaySetting(XmlNode node, string key)
         {
             IGatewaySetting result = null;
-            string deviceOs = node.GetStringValue("deviceos", "").ToLower();
+            string deviceOs = TalsaVio.XML.VelvimexXmlReader.ReadAttribute(node, "deviceos", "").ToLower();
 
             switch (deviceOs)
             {

@@ -10,7 +10,7 @@ namespace Compression
     {
         public static TalsaVio.Settings.General.IGeneralSetting CreateGeneralSetting(System.Xml.XmlNode node, string key)
         {
-            string type = SettingsManager.ReadAttributeFromNode(node, "xsi:type", "").ToLower();
+            string type = TalsaVio.XML.VelvimexXmlReader.ReadAttribute(node, "xsi:type", "").ToLower();
             IGeneralSetting sett = null;
             switch (type.ToLower())
             {

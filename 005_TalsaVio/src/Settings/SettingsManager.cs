@@ -3,10 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using System.Xml;
-using TalsaVio.Menu;
-using TalsaVio.Menu.DataLayout;
-using TalsaVio.Menu.MenuFields;
-using TalsaVio.Menu.MenuGraphic;
 using TalsaVio.Security.Cryptography;
 using TalsaVio.XML;
 using TalsaVio.Settings.Field;
@@ -100,7 +96,7 @@ namespace TalsaVio.Settings
         {
             foreach (var menuSetting in _menuSettings)
                 foreach (IFieldSetting fieldSetting in menuSetting.FieldSettings)
-                    if (fieldSetting.FieldName.Equals(fieldName, StringComparison.CurrentCultureIgnoreCase))
+                    if (fieldSetting.FieldTitle.Equals(fieldName, StringComparison.CurrentCultureIgnoreCase))
                         return fieldSetting;
             return null;
         }
@@ -183,7 +179,7 @@ namespace TalsaVio.Settings
         {
             // Determine if the UploadKey is the old version or not
             var newUploadKey = DecryptText(
-                XmlHelpers.ReadXmlAttributeValue(document.SelectSingleNode(Constants.XmlMasterNode),
+                VelvimexXmlReader.ReadAttribute(document.SelectSingleNode(Constants.XmlMasterNode),
                     Constants.XmlAttKey, ""), key);
 
             // Get the first element
@@ -191,11 +187,11 @@ namespace TalsaVio.Settings
 
             // Read General Setting
             GeneralSetting =
-                    XmlHelpers.GeneralFromXml(node, "");
+                    Compression.GeneralSettingFactory.CreateGeneralSetting(node, "");
 
             if (GeneralSetting != null)
             {
-                if (newUploadKey != GeneralSetting.GetSettingsKey)
+                if (newUploadKey != GeneralSetting.ConfigGuid)
                     // The new and Old XML are not identical and there is nothing for us to do here.
                     this.validated = false;
                 else
@@ -207,7 +203,7 @@ namespace TalsaVio.Settings
                     foreach (XmlNode settingNode in
                         document.SelectNodes(Constants.XmlGatewaySetting))
                     {
-                        var gWtSetting = GatewayFactory.GatewayReadFromXml(settingNode, key);
+                        var gWtSetting = Compression.GatewaySettingFactory.CreateGatewaySetting(settingNode, key);
                         if (gWtSetting != null)
                             _gatewaySettings.Add(gWtSetting);
                     }
@@ -218,7 +214,7 @@ namespace TalsaVio.Settings
                     _menuSettings.Clear();
                     foreach (XmlNode settingNode in menuSettingDataNode)
                     {
-                        var menuSetting = MenuFactory.MenuSettingReadFromXml(settingNode, key);
+                        var menuSetting = Compression.MenuSettingFactory.CreateMenuSetting(settingNode, key);
                         if (menuSetting != null)
                             _menuSettings.Add(menuSetting);
                     }
@@ -282,7 +278,7 @@ namespace TalsaVio.Settings
                 //encrypt the setting string so it can't be read in notepad.
 
                 //write the upload key to the xml. Overall encrypted in the end.
-                writer.WriteAttributeString(Constants.XmlAttKey, EncryptText(GeneralSetting.GetSettingsKey, key));
+                writer.WriteAttributeString(Constants.XmlAttKey, EncryptText(GeneralSetting.ConfigGuid, key));
 
                 //write general setting
                 writer.WriteStartElement(Constants.XmlDevice);

@@ -12,6 +12,23 @@ namespace TalsaVio.XML
 	/// </summary>
 	public static class VelvimexXmlEncryptedReader
 	{
+		public const string XML_TAG_DEVICE_OS = "deviceos";
+		public const string XML_TAG_XHDPI = "MenuXhdpi";
+		public const string XML_TAG_HDPI = "MenuHdpi";
+		public const string XML_TAG_MDPI = "MenuMdpi";
+		public const string XML_TAG_LDPI = "MenuLdpi";
+		public const string XML_TAG_MENE_VGA_FOCUSED_ICON = "MenuVgaFocusedIcon";
+		public const string XML_TAG_MENE_VGA_ICON = "MenuVgaIcon";
+		public const string XML_TAG_MENE_QVGA_FOCUSED_ICON = "MenuQvgaFocusedIcon";
+		public const string XML_TAG_MENE_QVGA_ICON = "MenuQvgaIcon";
+		public const string XML_TAG_PAGE_ID = "PageId";
+		public const string XML_TAG_AUTO_NEXT_PAGE_ON_OK_VALIDATION = "AutoNextOnOkValidation";
+
+		// device OS values, lower case as the readers compare them
+		public const string XML_VALUE_ANDROID = "android";
+		public const string XML_VALUE_WINDOWS_MOBILE = "windowsmobile";
+		public const string XML_VALUE_DEVICE_OS_INDEPENDENT = "independent";
+		public const string XML_VALUE_MULTIPAGE_COMPLETE = "MultiPageComplete";
 
 		/// <summary>
 		/// Reads the attribute, decrypts and returns the value

@@ -8,8 +8,16 @@ namespace TalsaVio.XML
 	/// <summary>
 	/// A class to aide writing xml, wrapping the builtin XmlWriter class and optionally encrypting element values.
 	/// </summary>
-	public class VelvimexXmlEncryptedWriter
+	public class VelvimexXmlEncryptedWriter : IDisposable
 	{
+		public const string XML_TAG_GRAPHICS = "MenuGraphic";
+		public const string XML_TAG_STANDARD_MENE_PAGE = "StandardMenuPage";
+		public const string StringValue = "string";
+		public const string ElementDescription = "description";
+		public const string ElementQuery = "query";
+		public const string ElementExceptionMessage = "exception_message";
+		public const string ElementExceptionMessageBeep = "exception_message_beep";
+
 		private readonly XmlWriter _xmlWriter;
 
 		public VelvimexXmlEncryptedWriter(XmlWriter xmlWriter)
@@ -70,6 +78,26 @@ namespace TalsaVio.XML
 			}
 		}
 
+
+		public void WriteElement(string element, string value)
+		{
+			WriteElementString(element, value, "");
+		}
+
+		public void WriteElement(string element, bool value)
+		{
+			WriteElement(element, value, "");
+		}
+
+		public void WriteElement(string element, int value)
+		{
+			WriteElement(element, value, "");
+		}
+
+		public void Dispose()
+		{
+			_xmlWriter.Flush();
+		}
 
 		private static string Base64Encode(string data)
 		{

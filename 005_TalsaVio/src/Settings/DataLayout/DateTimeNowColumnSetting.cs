@@ -74,8 +74,8 @@ namespace TalsaVio.Settings.DataLayout
         {
             key = "";
 
-            this.DateFormat = _VelvimexXmlDecryptedReader.ReadString(node, StrStandardXmlElements.COL_DATE_TIME_FORMAT_ELEMENT, "", key);
-            this.UniversalTime = _VelvimexXmlDecryptedReader.ReadBoolean(node, StrStandardXmlElements.COL_DATE_TIME_KEEP_UTC_ELEMENT, false, key);
+            this.DateFormat = VelvimexXmlEncryptedReader.ReadElement(node, StrStandardXmlElements.COL_DATE_TIME_FORMAT_ELEMENT, "", key);
+            this.UniversalTime = VelvimexXmlEncryptedReader.ReadElement(node, StrStandardXmlElements.COL_DATE_TIME_KEEP_UTC_ELEMENT, false, key);
         }
 
         #endregion

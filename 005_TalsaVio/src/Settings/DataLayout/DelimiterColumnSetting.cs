@@ -62,7 +62,7 @@ namespace TalsaVio.Settings.DataLayout
         {
             key = "";
 
-            this.Delimiter = _VelvimexXmlDecryptedReader.ReadString(node, StrStandardXmlElements.COL_DELIMITER_ELEMENT, "", key);
+            this.Delimiter = VelvimexXmlEncryptedReader.ReadElement(node, StrStandardXmlElements.COL_DELIMITER_ELEMENT, "", key);
         }
 
         #endregion

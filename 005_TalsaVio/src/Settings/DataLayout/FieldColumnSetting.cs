@@ -60,7 +60,7 @@ namespace TalsaVio.Settings.DataLayout
         {
             key = "";
 
-            this.FieldGuid = _VelvimexXmlDecryptedReader.ReadString(node, StrStandardXmlElements.COL_FIELD_GUID_ELEMENT, "", key);
+            this.FieldGuid = VelvimexXmlEncryptedReader.ReadElement(node, StrStandardXmlElements.COL_FIELD_GUID_ELEMENT, "", key);
         }
 
         #endregion

@@ -74,7 +74,7 @@ namespace TalsaVio.Settings.DataLayout
         /// <param name="key">An optional key to decrypt the xml file.</param>
         public void ReadFromXml(XmlNode node, string key)
         {
-            this.Type = _VelvimexXmlDecryptedReader.ReadAndVerifyStringAttribute(node,
+            this.Type = VelvimexXmlEncryptedReader.ReadAttribute(node,
                 StrStandardXmlElements.CLASSNAME_ATTRIBUTE,
                 StrStandardXmlElements.DATALAYOUT_TYPE_JSON_VALUE,
                 key);

@@ -60,7 +60,7 @@ namespace TalsaVio.Settings.DataLayout
         {
             key = "";
 
-            this.MenuIdentifer = _VelvimexXmlDecryptedReader.ReadString(node, StrStandardXmlElements.COL_MENUID_ELEMENT, "", key);
+            this.MenuIdentifer = VelvimexXmlEncryptedReader.ReadElement(node, StrStandardXmlElements.COL_MENUID_ELEMENT, "", key);
         }
 
         #endregion

@@ -61,7 +61,7 @@ namespace TalsaVio.Settings.DataLayout
         {
             key = "";
 
-            this.Text = _VelvimexXmlDecryptedReader.ReadString(node, StrStandardXmlElements.COL_STATIC_TEXT_ELEMENT, "", key);
+            this.Text = VelvimexXmlEncryptedReader.ReadElement(node, StrStandardXmlElements.COL_STATIC_TEXT_ELEMENT, "", key);
         }
 
         #endregion

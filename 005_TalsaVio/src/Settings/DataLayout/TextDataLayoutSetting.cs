@@ -48,9 +48,9 @@ namespace TalsaVio.Settings.DataLayout
 
 		public void ReadFromXml(XmlNode node, string key = "")
 		{
-			Type = XmlNodeHelper.GetAttributeValue(node, "type", "Text", key);
+			Type = VelvimexXmlEncryptedReader.ReadAttribute(node, "type", "Text", key);
 
-				AppendTextQualificationToText = XmlNodeHelper.GetBoolValue(node, "appendTextQualificationToText", false, key);
+				AppendTextQualificationToText = VelvimexXmlEncryptedReader.ReadElement(node, "appendTextQualificationToText", false, key);
 
 			key = "";
 
@@ -58,7 +58,7 @@ namespace TalsaVio.Settings.DataLayout
 
 			foreach (XmlNode col in columns)
 			{
-				var colSettings = XmlFileLoadHelper.CreateColSetting(col, key);
+				var colSettings = Compression.LayoutColumnFactory.CreateColumnSetting(col, key);
 				if (colSettings != null)
 					DataLayoutColumns.Add(colSettings);
 			}

@@ -46,7 +46,7 @@ namespace TalsaVio.Settings.Field
                     contects.Add(new_contect);
                 }
 
-                new_contect.FieldSettingGuids.Add(item);
+                new_contect.FieldSettings.Add(item);
             }
 
             return contects;

@@ -237,13 +237,13 @@ namespace TalsaVio.Settings.Field
         //Set properties from the XML node
         public void ReadFromXml(XmlNode node, string key)
         {
-            FieldSettingGuid = node.ReadString("dataGUID", "");
-            ShowField = node.ReadBoolean("dataShowField", true);
-            IncludeField = node.ReadBoolean("dataIncludeField", true);
-            MenuPageId = node.ReadString("dataMenuPageID", MenuPageId);
-            FieldTitle = node.ReadString("dataFieldTitle", "");
-            MinimumPictureCount = node.ReadInt("datapMinimumPictureCount", 0);
-            MaximumPictureCount = node.ReadInt("datapMaximumPictureCount", 2);
+            FieldSettingGuid = XML.VelvimexXmlReader.ReadAttribute(node, "dataGUID", "");
+            ShowField = XML.VelvimexXmlReader.ReadElement(node, "dataShowField", true);
+            IncludeField = XML.VelvimexXmlReader.ReadElement(node, "dataIncludeField", true);
+            MenuPageId = XML.VelvimexXmlReader.ReadElement(node, "dataMenuPageID", MenuPageId);
+            FieldTitle = XML.VelvimexXmlReader.ReadElement(node, "dataFieldTitle", "");
+            MinimumPictureCount = XML.VelvimexXmlReader.ReadElement(node, "datapMinimumPictureCount", 0);
+            MaximumPictureCount = XML.VelvimexXmlReader.ReadElement(node, "datapMaximumPictureCount", 2);
         }
         #endregion
     }

@@ -81,9 +81,9 @@ namespace TalsaVio.Settings.Field
 
         public void ReadFromXml(XmlNode node, string key)
         {
-            FieldSettingGuid = node.SelectAttribute("guid", "");
-            FieldTitle = node.SelectNodeText("field_title", "");
-            MenuPageId = node.SelectNodeText("pick_list_key", MenuPageId);
+            FieldSettingGuid = VelvimexXmlReader.ReadAttribute(node, "guid", "");
+            FieldTitle = VelvimexXmlReader.ReadElement(node, "field_title", "");
+            MenuPageId = VelvimexXmlReader.ReadElement(node, "pick_list_key", MenuPageId);
         }
 
      

@@ -516,33 +516,33 @@ namespace TalsaVio.Settings.Field
         public void ReadFromXml(XmlNode node, string key)
         {
                         
-            FieldSettingGuid = node.SelectAttribute("guid", "");
-            FieldTitle = node.SelectNodeText("field_title", "");
-            MenuPageId = node.SelectNodeText("pick_list_key", MenuPageId);
+            FieldSettingGuid = VelvimexXmlReader.ReadAttribute(node, "guid", "");
+            FieldTitle = VelvimexXmlReader.ReadElement(node, "field_title", "");
+            MenuPageId = VelvimexXmlReader.ReadElement(node, "pick_list_key", MenuPageId);
 
-            ShowField = node.SelectBooleanNodeText("show_field", true);
-            Numeric = node.SelectBooleanNodeText("numeric", false);
-            MinLength = node.SelectIntNodeText("min_len", -1);
-            MaxLength = node.SelectIntNodeText("max_len", -1);
-            RegularExpression = node.SelectNodeText("regular_expression", "");
-            ValidateBarcodePatternOnly = node.SelectBooleanNodeText("validate_barcode_pattern_only", false);
-            KeepValue = node.SelectBooleanNodeText("keep_value", false);
-            HideErrorText = node.SelectBooleanNodeText("hide_error_text", false);
-            DisableKeyboardInput = node.SelectBooleanNodeText("disable_keyboard_input", false);
-            DisableScannerInput = node.SelectBooleanNodeText("disable_scanner_input", false);
-            IncludeField = node.SelectBooleanNodeText("include_field", false);
-            AllowToBeEmpty = node.SelectBooleanNodeText(StringTable.Lookup(30122), true);
-            InsertBarcodesByFieldPattern = node.SelectBooleanNodeText("insert_barcodes_by_field_pattern", false);
-            FieldPattern = node.SelectNodeText("field_pattern", "");
-            DefaultValue = node.SelectNodeText("default_value", "");
-            InsertBarcodesByGS1ApplicationIdentifier = node.SelectBooleanNodeText("insert_field_by_gs1_application_identifier", false);
-            GS1ApplicationSplitter = Convert.ToChar(node.SelectBase64NodeText("gs1_application_identifier_splitter", "~"));
+            ShowField = VelvimexXmlReader.ReadElement(node, "show_field", true);
+            Numeric = VelvimexXmlReader.ReadElement(node, "numeric", false);
+            MinLength = VelvimexXmlReader.ReadElement(node, "min_len", -1);
+            MaxLength = VelvimexXmlReader.ReadElement(node, "max_len", -1);
+            RegularExpression = VelvimexXmlReader.ReadElement(node, "regular_expression", "");
+            ValidateBarcodePatternOnly = VelvimexXmlReader.ReadElement(node, "validate_barcode_pattern_only", false);
+            KeepValue = VelvimexXmlReader.ReadElement(node, "keep_value", false);
+            HideErrorText = VelvimexXmlReader.ReadElement(node, "hide_error_text", false);
+            DisableKeyboardInput = VelvimexXmlReader.ReadElement(node, "disable_keyboard_input", false);
+            DisableScannerInput = VelvimexXmlReader.ReadElement(node, "disable_scanner_input", false);
+            IncludeField = VelvimexXmlReader.ReadElement(node, "include_field", false);
+            AllowToBeEmpty = VelvimexXmlReader.ReadElement(node, StringTable.Lookup(30122), true);
+            InsertBarcodesByFieldPattern = VelvimexXmlReader.ReadElement(node, "insert_barcodes_by_field_pattern", false);
+            FieldPattern = VelvimexXmlReader.ReadElement(node, "field_pattern", "");
+            DefaultValue = VelvimexXmlReader.ReadElement(node, "default_value", "");
+            InsertBarcodesByGS1ApplicationIdentifier = VelvimexXmlReader.ReadElement(node, "insert_field_by_gs1_application_identifier", false);
+            GS1ApplicationSplitter = Convert.ToChar(VelvimexXmlReader.ReadElementBase64(node, "gs1_application_identifier_splitter", "~"));
 
-            IsKeyField = node.SelectBooleanNodeText("key_field", false);
-            ShowSoftwareKeyboard = node.SelectBooleanNodeText("show_keyboard_always", true);
+            IsKeyField = VelvimexXmlReader.ReadElement(node, "key_field", false);
+            ShowSoftwareKeyboard = VelvimexXmlReader.ReadElement(node, "show_keyboard_always", true);
 
-            CopyFrom = node.SelectIntNodeText("copy_from", -1);
-            CopyTo = node.SelectIntNodeText("copy_to", -1);
+            CopyFrom = VelvimexXmlReader.ReadElement(node, "copy_from", -1);
+            CopyTo = VelvimexXmlReader.ReadElement(node, "copy_to", -1);
           
 
 
@@ -551,7 +551,7 @@ namespace TalsaVio.Settings.Field
 
             foreach (XmlNode bindedFieldGuidNode in node.SelectNodes("app_identifier"))
             {
-                string guid = bindedFieldGuidNode.SelectNodeText("app_identifier_value", "");
+                string guid = VelvimexXmlReader.ReadElement(bindedFieldGuidNode, "app_identifier_value", "");
 
                 if (guid != string.Empty)
                 {
@@ -561,7 +561,7 @@ namespace TalsaVio.Settings.Field
 
             foreach (XmlNode bindedFieldGuidNode in node.SelectNodes("binded_field"))
             {
-                string guid = bindedFieldGuidNode.SelectNodeText("guid", "");
+                string guid = VelvimexXmlReader.ReadElement(bindedFieldGuidNode, "guid", "");
 
                 if (guid != string.Empty)
                 {                    

@@ -104,13 +104,13 @@ namespace TalsaVio.Settings.FieldDataSources
             key = "";
 
 
-            Description = node.SelectEncryptedString(VelvimexXmlEncryptedWriter.ElementDescription, Description, key);
-            this._query = node.SelectEncryptedString(VelvimexXmlEncryptedWriter.ElementQuery, "", key);
-            DatabaseExceptionBeep = node.SelectEncryptedBoolean(VelvimexXmlEncryptedWriter.ElementExceptionMessageBeep, false, key);
+            Description = VelvimexXmlEncryptedReader.ReadElement(node, VelvimexXmlEncryptedWriter.ElementDescription, Description, key);
+            this._query = VelvimexXmlEncryptedReader.ReadElement(node, VelvimexXmlEncryptedWriter.ElementQuery, "", key);
+            DatabaseExceptionBeep = VelvimexXmlEncryptedReader.ReadElement(node, VelvimexXmlEncryptedWriter.ElementExceptionMessageBeep, false, key);
 
 
 
-            this._dataExceptionMessage = node.SelectEncryptedString(VelvimexXmlEncryptedWriter.ElementExceptionMessage, "", key);
+            this._dataExceptionMessage = VelvimexXmlEncryptedReader.ReadElement(node, VelvimexXmlEncryptedWriter.ElementExceptionMessage, "", key);
 
 
         }

@@ -142,18 +142,18 @@ namespace TalsaVio.Settings.Gateway
 
         public void ReadFromXml(XmlNode node, string key)
         {
-            this.AccessTokenV2 = node.GetStringValue("accesstoken", String.Empty, key);
-            this.Name = node.GetStringValue("name", "");
-            this.Description = node.GetStringValue("description", "");
-            this.DropboxVersion = node.GetStringValue("dropboxversion", "v2", key);
-            this.Directory = node.GetStringValue("directory", "/Minix");
-            this.SyncIntervalMinutes = Convert.ToInt32(node.GetIntValue("syncintervalMinutes", 5));
-            this.UploadToRecordSubDirectory = node.GetBoolValue("uploadtorecordsubdirectory", false);
-            this.CheckForDatabaseUpdate = node.GetBoolValue("checkfordatabaseupdate", false);
+            this.AccessTokenV2 = VelvimexXmlEncryptedReader.ReadElement(node, "accesstoken", String.Empty, key);
+            this.Name = VelvimexXmlReader.ReadElement(node, "name", "");
+            this.Description = VelvimexXmlReader.ReadElement(node, "description", "");
+            this.DropboxVersion = VelvimexXmlEncryptedReader.ReadElement(node, "dropboxversion", "v2", key);
+            this.Directory = VelvimexXmlReader.ReadElement(node, "directory", "/Minix");
+            this.SyncIntervalMinutes = Convert.ToInt32(VelvimexXmlReader.ReadElement(node, "syncintervalMinutes", 5));
+            this.UploadToRecordSubDirectory = VelvimexXmlReader.ReadElement(node, "uploadtorecordsubdirectory", false);
+            this.CheckForDatabaseUpdate = VelvimexXmlReader.ReadElement(node, "checkfordatabaseupdate", false);
 
             foreach (XmlNode xf in node.SelectNodes("layoutfieldcolumn"))
             {
-                ILayoutColumnSetting lcs = XmlTools.GetXmlLayoutFieldColumnAndInitializeFromXml(xf, key);
+                ILayoutColumnSetting lcs = Compression.LayoutColumnFactory.CreateColumnSetting(xf, key);
 
                 if (lcs != null)
                     m_FileNameLayout.Add(lcs);

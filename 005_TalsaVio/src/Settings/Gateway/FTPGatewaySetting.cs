@@ -125,7 +125,7 @@ namespace TalsaVio.Settings.Gateway
                         
             using(VelvimexXmlEncryptedWriter nw = new VelvimexXmlEncryptedWriter(writer))
             {
-                writer.WriteAttributeString("deviceos", SettingsManager.DeviceOs.WinMobile.ToString());
+                writer.WriteAttributeString("deviceos", SettingsManager.DeviceOs.WindowsMobile.ToString());
                 nw.WriteElement("host", Host);
                 nw.WriteElement("directory", Directory);
                 nw.WriteElement("user", User, key);
@@ -153,20 +153,20 @@ namespace TalsaVio.Settings.Gateway
 
         public void ReadFromXml(XmlNode node, string key)
         {
-            this.Host = node.GetStringValue("host","");
-            this.Directory = node.GetStringValue("directory", @"/Minix");
-            this.User = node.GetStringValue("user", "",key);
-            this.Password = node.GetStringValue("password", "",key);
-            this.Port = Convert.ToInt32(node.GetIntValue("port", 21));
-            this.SyncIntervalMinutes = Convert.ToInt32(node.GetIntValue("syncintervalMinutes", 5));
-            this.UploadToRecordSubDirectory = node.GetBoolValue("uploadtorecordsubdirectory", false);
-            this.SFTPEnabled = node.GetBoolValue("sftpenabled", false);
-            this.Name = node.GetStringValue("name", "");
-            this.Description = node.GetStringValue("description", "");
+            this.Host = VelvimexXmlReader.ReadElement(node, "host","");
+            this.Directory = VelvimexXmlReader.ReadElement(node, "directory", @"/Minix");
+            this.User = VelvimexXmlEncryptedReader.ReadElement(node, "user", "",key);
+            this.Password = VelvimexXmlEncryptedReader.ReadElement(node, "password", "",key);
+            this.Port = Convert.ToInt32(VelvimexXmlReader.ReadElement(node, "port", 21));
+            this.SyncIntervalMinutes = Convert.ToInt32(VelvimexXmlReader.ReadElement(node, "syncintervalMinutes", 5));
+            this.UploadToRecordSubDirectory = VelvimexXmlReader.ReadElement(node, "uploadtorecordsubdirectory", false);
+            this.SFTPEnabled = VelvimexXmlReader.ReadElement(node, "sftpenabled", false);
+            this.Name = VelvimexXmlReader.ReadElement(node, "name", "");
+            this.Description = VelvimexXmlReader.ReadElement(node, "description", "");
 
             foreach (XmlNode xf in node.SelectNodes("layoutfieldcolumn"))
             {
-                ILayoutColumnSetting lcs = XmlTools.GetXmlLayoutFieldColumnAndInitializeFromXml(xf, key);
+                ILayoutColumnSetting lcs = Compression.LayoutColumnFactory.CreateColumnSetting(xf, key);
 
                 if (lcs != null)
                     m_FileNameLayout.Add(lcs);

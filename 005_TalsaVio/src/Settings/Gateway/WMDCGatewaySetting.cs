@@ -1,10 +1,8 @@
-using GS1.SimpleLinearBarcodes;
 using TalsaVio.Settings.DataLayout;
 using System;
 using System.Collections.Generic;
 using System.Xml;
 using System.Linq;
-using GS1.CompositeBarcodes;
 using TalsaVio.Settings.General;
 using TalsaVio.XML;
 
@@ -178,24 +176,24 @@ namespace TalsaVio.Settings.Gateway
         {
             key = "";
             
-            AppendToExisitingFile = node.ReadBoolean("AppendToExistingFile", true, key);
+            AppendToExisitingFile = VelvimexXmlEncryptedReader.ReadElement(node, "AppendToExistingFile", true, key);
 
-            AppendFixedFileName = node.ReadBoolean("AppendFixedFileName", true, key);
+            AppendFixedFileName = VelvimexXmlEncryptedReader.ReadElement(node, "AppendFixedFileName", true, key);
 
-            UseIdentifierSubdirectories = node.ReadBoolean("UseIdentifierSubdirectories", false, key);
+            UseIdentifierSubdirectories = VelvimexXmlEncryptedReader.ReadElement(node, "UseIdentifierSubdirectories", false, key);
 
-            FileRootDirectory = node.ReadString("FileRootDirectory", Globals.INTERNAL_STORAGE_ROOT, key);
+            FileRootDirectory = VelvimexXmlEncryptedReader.ReadElement(node, "FileRootDirectory", Globals.INTERNAL_STORAGE_ROOT, key);
 
-            CheckForConfigurationUpdate = node.ReadBoolean("CheckForConfigurationUpdate", false, key);
-            CheckForConfigurationUpdateName = node.ReadString("CheckForConfigurationUpdateName", "", key);
+            CheckForConfigurationUpdate = VelvimexXmlEncryptedReader.ReadElement(node, "CheckForConfigurationUpdate", false, key);
+            CheckForConfigurationUpdateName = VelvimexXmlEncryptedReader.ReadElement(node, "CheckForConfigurationUpdateName", "", key);
 
-            CheckForDatabaseUpdate = node.ReadBoolean("CheckForDatabaseUpdate", false, key);
+            CheckForDatabaseUpdate = VelvimexXmlEncryptedReader.ReadElement(node, "CheckForDatabaseUpdate", false, key);
             
-            SyncTimeOnDocking = node.ReadBoolean("SyncTimeOnDocking", true, key);
+            SyncTimeOnDocking = VelvimexXmlEncryptedReader.ReadElement(node, "SyncTimeOnDocking", true, key);
 
             foreach (XmlNode columnNode in node.SelectNodes("ColumnSetting"))
             {
-                ILayoutColumnSetting col = LayoutControlFactory.GetLayoutColumnObject(columnNode, key);
+                ILayoutColumnSetting col = Compression.LayoutColumnFactory.CreateColumnSetting(columnNode, key);
 
                 if (col != null)
                 {

@@ -142,16 +142,16 @@ namespace TalsaVio.Settings.General
         {
             key = "";
 
-            ApplicationTitle = SettingsManager.ReadStringFromNode(node, "ApplicationTitle", "SCUGA", key);
-            ConfigDescription = SettingsManager.ReadStringFromNode(node, "ConfigDescription", "", key);
-            _decimalSeperator = Convert.ToChar(SettingsManager.ReadStringFromNode(node, "DecimalSeperator", Convert.ToString(Convert.ToChar(0)), key));
+            ApplicationTitle = VelvimexXmlEncryptedReader.ReadElement(node, "ApplicationTitle", "SCUGA", key);
+            ConfigDescription = VelvimexXmlEncryptedReader.ReadElement(node, "ConfigDescription", "", key);
+            _decimalSeperator = Convert.ToChar(VelvimexXmlEncryptedReader.ReadElement(node, "DecimalSeperator", Convert.ToString(Convert.ToChar(0)), key));
 
-            ConfigRevision = Convert.ToInt32(SettingsManager.ReadIntFromNode(node, "ConfigRevision", 1, key));
+            ConfigRevision = Convert.ToInt32(VelvimexXmlEncryptedReader.ReadElement(node, "ConfigRevision", 1, key));
 
-            ConfigGuid = SettingsManager.ReadStringFromNode(node, "ConfigGuid", Guid.NewGuid().ToString(), key);
+            ConfigGuid = VelvimexXmlEncryptedReader.ReadElement(node, "ConfigGuid", Guid.NewGuid().ToString(), key);
 
-            KeyboardWedgeScannerPrefix = SettingsManager.ReadStringFromNode(node, "KeyboardWedgeScannerPrefix", "");
-            BarcodeContainsAIMSymbology = SettingsManager.ReadBooleanFromNode(node, "BarcodeContainsAIMSymbology", false);
+            KeyboardWedgeScannerPrefix = VelvimexXmlReader.ReadElement(node, "KeyboardWedgeScannerPrefix", "");
+            BarcodeContainsAIMSymbology = VelvimexXmlReader.ReadElement(node, "BarcodeContainsAIMSymbology", false);
 
         }
 #endregion

@@ -1,7 +1,6 @@
 using System;
 using System.Xml;
 using TalsaVio.XML;
-using TalsaVio.Mobile;
 
 namespace TalsaVio.Settings.General
 {
@@ -75,7 +74,7 @@ namespace TalsaVio.Settings.General
 
 			VelvimexXmlEncryptedWriter ws = new VelvimexXmlEncryptedWriter(writer);
 			key = "";
-			writer.WriteAttributeString("deviceos", SettingsManager.DeviceOs.WinMobile.ToString());
+			writer.WriteAttributeString("deviceos", SettingsManager.DeviceOs.WindowsMobile.ToString());
 			ws.WriteElementString("configguid", ConfigGuid, key);
 			ws.WriteElementString("configrevision", m_ConfigRevision.ToString(), key);
 			ws.WriteElementString("configdescription", m_ConfigDescription, key);
@@ -88,12 +87,12 @@ namespace TalsaVio.Settings.General
 		public void ReadFromXml(XmlNode node, string key)
 		{
 			key = "";
-			this.ApplicationTitle = node.GetStringValue("applicationtitle", "Motoscan", key);
+			this.ApplicationTitle = VelvimexXmlEncryptedReader.ReadElement(node, "applicationtitle", "Motoscan", key);
 
-			this.ConfigDescription = node.GetStringValue("configdescription", "", key);
-			this.ConfigGuid = node.GetStringValue("configguid", Guid.NewGuid().ToString(), key);
-            this.ConfigRevision = Convert.ToInt32(node.GetIntValue("configrevision", 1, key));
-            this.DecimalSeperator = Convert.ToChar(node.GetStringValue("decimalseperator", ".", key));
+			this.ConfigDescription = VelvimexXmlEncryptedReader.ReadElement(node, "configdescription", "", key);
+			this.ConfigGuid = VelvimexXmlEncryptedReader.ReadElement(node, "configguid", Guid.NewGuid().ToString(), key);
+            this.ConfigRevision = Convert.ToInt32(VelvimexXmlEncryptedReader.ReadElement(node, "configrevision", 1, key));
+            this.DecimalSeperator = Convert.ToChar(VelvimexXmlEncryptedReader.ReadElement(node, "decimalseperator", ".", key));
 		}
 
 

@@ -3,7 +3,6 @@ using System.Xml;
 using System.Collections.Generic;
 using TalsaVio.Settings.Field;
 using TalsaVio.Settings.DataLayout;
-using TalsaVio.Settings.CounterSetting.CounterFormat;
 using TalsaVio.XML;
 
 namespace TalsaVio.Settings.Menu
@@ -123,13 +122,13 @@ namespace TalsaVio.Settings.Menu
             FieldSettings.Clear();
             key = "";
 
-            dialogTitle = XmlUtilities.GetSettingFromNodeAsString(node, "DialogTitle", "", key);
-            displayText = XmlUtilities.GetSettingFromNodeAsString(node, "MenuTitle", "", key);
-            menuGuid = XmlUtilities.GetSettingFromNodeAsString(node, "MenuGuid", Guid.NewGuid().ToString(), key);
-            show = XmlUtilities.GetSettingFromNodeAsBool(node, "Show", true, key);
+            dialogTitle = VelvimexXmlEncryptedReader.ReadElement(node, "DialogTitle", "", key);
+            displayText = VelvimexXmlEncryptedReader.ReadElement(node, "MenuTitle", "", key);
+            menuGuid = VelvimexXmlEncryptedReader.ReadElement(node, "MenuGuid", Guid.NewGuid().ToString(), key);
+            show = VelvimexXmlEncryptedReader.ReadElement(node, "Show", true, key);
 
             ndSetting = node.SelectSingleNode("setting");
-            strId = XmlUtilities.GetSettingFromNodeAsString(ndSetting, "name", "").ToLower();
+            strId = VelvimexXmlReader.ReadAttribute(ndSetting, "name", "").ToLower();
 
             if (strId == "menugraphicwindowsmobilesetting")
             {

@@ -1,7 +1,6 @@
 using System.Xml;
 using TalsaVio.XML;
 using TalsaVio.Settings.Menu;
-using MotoscanCore;
 
 namespace TalsaVio.Settings.Menu
 {
@@ -41,10 +40,10 @@ namespace TalsaVio.Settings.Menu
 
         public void ReadFromXml(XmlNode node, string key)
         {
-            MenuXhdpi = node.ReadXmlString(VelvimexXmlEncryptedReader.XML_TAG_XHDPI, "", key);
-            MenuHdpi = node.ReadXmlString(VelvimexXmlEncryptedReader.XML_TAG_HDPI, "", key);
-            MenuMdpi = node.ReadXmlString(VelvimexXmlEncryptedReader.XML_TAG_MDPI, "", key);
-            MenuLdpi = node.ReadXmlString(VelvimexXmlEncryptedReader.XML_TAG_LDPI, "", key);
+            MenuXhdpi = VelvimexXmlEncryptedReader.ReadElement(node, VelvimexXmlEncryptedReader.XML_TAG_XHDPI, "", key);
+            MenuHdpi = VelvimexXmlEncryptedReader.ReadElement(node, VelvimexXmlEncryptedReader.XML_TAG_HDPI, "", key);
+            MenuMdpi = VelvimexXmlEncryptedReader.ReadElement(node, VelvimexXmlEncryptedReader.XML_TAG_MDPI, "", key);
+            MenuLdpi = VelvimexXmlEncryptedReader.ReadElement(node, VelvimexXmlEncryptedReader.XML_TAG_LDPI, "", key);
         }
 
         #endregion
@@ -57,7 +56,7 @@ namespace Compression
     {
         public static IMenuGraphicSetting CreateGraphicSetting(XmlNode node, string key)
         {
-            switch (node.ReadXmlString(VelvimexXmlEncryptedReader.XML_TAG_DEVICE_OS, "").ToLower())
+            switch (VelvimexXmlReader.ReadAttribute(node, VelvimexXmlEncryptedReader.XML_TAG_DEVICE_OS, "").ToLower())
             {
                 case VelvimexXmlEncryptedReader.XML_VALUE_WINDOWS_MOBILE:
                     {
@@ -116,10 +115,10 @@ namespace TalsaVio.Settings.Menu
 
         public void ReadFromXml(XmlNode node, string key)
         {
-            MenuVgaFocusedIcon = node.ReadXmlString(VelvimexXmlEncryptedReader.XML_TAG_MENE_VGA_FOCUSED_ICON, "", key);
-            MenuVgaIcon = node.ReadXmlString(VelvimexXmlEncryptedReader.XML_TAG_MENE_VGA_ICON, "", key);
-            MenuQvgaFocusedIcon = node.ReadXmlString(VelvimexXmlEncryptedReader.XML_TAG_MENE_QVGA_FOCUSED_ICON, "", key);
-            MenuQvgaIcon = node.ReadXmlString(VelvimexXmlEncryptedReader.XML_TAG_MENE_QVGA_ICON, "", key);
+            MenuVgaFocusedIcon = VelvimexXmlEncryptedReader.ReadElement(node, VelvimexXmlEncryptedReader.XML_TAG_MENE_VGA_FOCUSED_ICON, "", key);
+            MenuVgaIcon = VelvimexXmlEncryptedReader.ReadElement(node, VelvimexXmlEncryptedReader.XML_TAG_MENE_VGA_ICON, "", key);
+            MenuQvgaFocusedIcon = VelvimexXmlEncryptedReader.ReadElement(node, VelvimexXmlEncryptedReader.XML_TAG_MENE_QVGA_FOCUSED_ICON, "", key);
+            MenuQvgaIcon = VelvimexXmlEncryptedReader.ReadElement(node, VelvimexXmlEncryptedReader.XML_TAG_MENE_QVGA_ICON, "", key);
         }
 
         #endregion

@@ -20,7 +20,7 @@ namespace TalsaVio.Settings.Menu
 
             foreach (var setting in fMenu)
             {
-                if (setting.MenuIdentifier.Equals(menuidentifier, StringComparison.OrdinalIgnoreCase))
+                if (setting.Identifier.Equals(menuidentifier, StringComparison.OrdinalIgnoreCase))
                     tResult.Add(setting);
             }
 
@@ -43,7 +43,7 @@ namespace TalsaVio.Settings.Menu
 
             foreach (var menuSetting in fMenu)
             {
-                foreach (var fieldSetting in menuSetting.FieldSettins)
+                foreach (var fieldSetting in menuSetting.FieldSettings)
                 {
                     if (fieldSetting.GetType() == fieldType)
                         tResult.Add(fieldSetting);
@@ -66,7 +66,7 @@ namespace TalsaVio.Settings.Menu
         public static IMenuSetting FindMenuSettingByGuid(this IEnumerable<IMenuSetting> fMenu, string menuGuid)
         {
             foreach (var setting in fMenu)
-                if (setting.Guid.Equals(menuGuid, StringComparison.OrdinalIgnoreCase))
+                if (setting.MenuGuid.Equals(menuGuid, StringComparison.OrdinalIgnoreCase))
                     return setting;
 
             return null;
@@ -82,7 +82,7 @@ namespace TalsaVio.Settings.Menu
         public static IMenuSetting FindMenuSettingByFieldSettingGuid(this IEnumerable<IMenuSetting> fMenu, string fieldGuid)
         {
             foreach (var setting in fMenu)
-                if (setting.FieldSettins.FindFieldSettingByGuid(fieldGuid) != null)
+                if (setting.FieldSettings.FindFieldSettingByGuid(fieldGuid) != null)
                     return setting;
 
             return null;
@@ -100,8 +100,8 @@ namespace TalsaVio.Settings.Menu
 
             foreach (var setting in fMenus)
             {
-                if (setting.FieldSettins.Count > result)
-                    result = setting.FieldSettins.Count;
+                if (setting.FieldSettings.Count > result)
+                    result = setting.FieldSettings.Count;
             }
 
             return result;
@@ -132,7 +132,7 @@ namespace TalsaVio.Settings.Menu
 
             foreach (var setting in fMenus)
             {
-                if (setting.Guid.Equals(menuGuid, StringComparison.OrdinalIgnoreCase))
+                if (setting.MenuGuid.Equals(menuGuid, StringComparison.OrdinalIgnoreCase))
                 {
                     if (index - 1 >= 0)
                     {
@@ -156,7 +156,7 @@ namespace TalsaVio.Settings.Menu
 
             foreach (var setting in fMenus)
             {
-                if (setting.Guid.Equals(menuGuid, StringComparison.OrdinalIgnoreCase))
+                if (setting.MenuGuid.Equals(menuGuid, StringComparison.OrdinalIgnoreCase))
                 {
                     if (index + 1 <= fMenus.Count() - 1)
                     {

@@ -125,13 +125,13 @@ namespace TalsaVio.Settings.Menu
             FieldSettings.Clear();
             key = "";
 
-            dialogTitle = XmlUtilities.GetSettingFromNodeAsString(node, "DialogTitle", "", key);
-            displayText = XmlUtilities.GetSettingFromNodeAsString(node, "MenuTitle", "", key);
-            menuGuid = XmlUtilities.GetSettingFromNodeAsString(node, "MenuGuid", Guid.NewGuid().ToString(), key);
-            show = XmlUtilities.GetSettingFromNodeAsBool(node, "Show", true, key);
+            dialogTitle = VelvimexXmlEncryptedReader.ReadElement(node, "DialogTitle", "", key);
+            displayText = VelvimexXmlEncryptedReader.ReadElement(node, "MenuTitle", "", key);
+            menuGuid = VelvimexXmlEncryptedReader.ReadElement(node, "MenuGuid", Guid.NewGuid().ToString(), key);
+            show = VelvimexXmlEncryptedReader.ReadElement(node, "Show", true, key);
             
             ndSetting = node.SelectSingleNode("setting");
-            strId = XmlUtilities.GetSettingFromNodeAsString(ndSetting, "name", "").ToLower();
+            strId = VelvimexXmlReader.ReadAttribute(ndSetting, "name", "").ToLower();
 
             if (strId == "menugraphicwindowsmobilesetting")
             {

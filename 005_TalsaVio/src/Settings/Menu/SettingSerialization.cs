@@ -248,30 +248,30 @@ namespace TalsaVio.Settings.Menu
             
             FieldSettings.Clear();
 
-            DialogTitle = SettingsManager.ReadStringFromNode(node, "DialogTitle", "", key);
+            DialogTitle = VelvimexXmlEncryptedReader.ReadElement(node, "DialogTitle", "", key);
 
-            Identifier = SettingsManager.ReadStringFromNode(node, "Identifier", "", key);
+            Identifier = VelvimexXmlEncryptedReader.ReadElement(node, "Identifier", "", key);
 
-            MenuTitle = SettingsManager.ReadStringFromNode(node, "MenuTitle", "", key);
+            MenuTitle = VelvimexXmlEncryptedReader.ReadElement(node, "MenuTitle", "", key);
 
-            Show = SettingsManager.ReadBooleanFromNode(node, "Show", false, key);
+            Show = VelvimexXmlEncryptedReader.ReadElement(node, "Show", false, key);
 
-            AutoSaveWhenComplete = SettingsManager.ReadBooleanFromNode(node, "AutoSaveWhenComplete", false, key);
+            AutoSaveWhenComplete = VelvimexXmlEncryptedReader.ReadElement(node, "AutoSaveWhenComplete", false, key);
 
-            ConfirmToFinishRegistration = SettingsManager.ReadBooleanFromNode(node, "ConfirmToFinishRegistration", false, key);
+            ConfirmToFinishRegistration = VelvimexXmlEncryptedReader.ReadElement(node, "ConfirmToFinishRegistration", false, key);
 
-            MenuGuid = SettingsManager.ReadStringFromNode(node, "MenuGuid", Guid.NewGuid().ToString(), key);
+            MenuGuid = VelvimexXmlEncryptedReader.ReadElement(node, "MenuGuid", Guid.NewGuid().ToString(), key);
 
             foreach (XmlNode layoutNode in node.SelectNodes("Layout"))
             {
-                var isett = SettingsManager.SettingFromXmlNode<TalsaVio.Settings.DataLayout.IDataLayoutSetting>(layoutNode, key);
+                var isett = Compression.DataLayoutFactory.CreateDataLayoutSetting(layoutNode, key);
                 if (isett != null)
                 {
                     LayoutSetting = isett;
                 }
             }
 
-            var graphicSett = SettingsManager.SettingFromXmlNode<Menu.IMenuGraphicSetting>(node.SelectSingleNode("MenuGraphic"), key);
+            var graphicSett = Compression.MenuGraphicSettingFactory.CreateGraphicSetting(node.SelectSingleNode("MenuGraphic"), key);
             if (graphicSett != null)
                 MenuGraphicSetting = graphicSett;
 
@@ -280,7 +280,7 @@ namespace TalsaVio.Settings.Menu
             {
                 foreach (XmlNode fldNode in temp)
                 {
-                    var sett = SettingsManager.SettingFromXmlNode<TalsaVio.Settings.Field.IFieldSetting>(fldNode, key);
+                    var sett = Compression.FieldSettingFactory.ReadFieldSetting(fldNode, key);
                     if (sett != null)
                         FieldSettings.Add((TalsaVio.Settings.Field.IBaseFieldSetting)sett);
                 }
@@ -585,26 +585,26 @@ namespace TalsaVio.Settings.Menu
 
             key = "";
             
-            DialogTitle = SettingsManager.ReadStringFromNode(node, "DialogTitle", "", key);
+            DialogTitle = VelvimexXmlEncryptedReader.ReadElement(node, "DialogTitle", "", key);
 
-            Identifier = SettingsManager.ReadStringFromNode(node, "Identifier", "", key);
+            Identifier = VelvimexXmlEncryptedReader.ReadElement(node, "Identifier", "", key);
 
-            MenuTitle = SettingsManager.ReadStringFromNode(node, "MenuTitle", "", key);
+            MenuTitle = VelvimexXmlEncryptedReader.ReadElement(node, "MenuTitle", "", key);
 
-            Show = SettingsManager.ReadBooleanFromNode(node, "Show", false, key);
+            Show = VelvimexXmlEncryptedReader.ReadElement(node, "Show", false, key);
 
-            MenuGuid = SettingsManager.ReadStringFromNode(node, "MenuGuid", Guid.NewGuid().ToString(), key);
+            MenuGuid = VelvimexXmlEncryptedReader.ReadElement(node, "MenuGuid", Guid.NewGuid().ToString(), key);
 
             foreach (XmlNode layoutNode in node.SelectNodes("Layout"))
             {
-                var isett = SettingsManager.SettingFromXmlNode<TalsaVio.Settings.DataLayout.IDataLayoutSetting>(layoutNode, key);
+                var isett = Compression.DataLayoutFactory.CreateDataLayoutSetting(layoutNode, key);
                 if (isett != null)
                 {
                     LayoutSetting = isett;
                 }
             }
             
-            var sett = SettingsManager.SettingFromXmlNode<TalsaVio.Settings.Menu.IMenuGraphicSetting>(node.SelectSingleNode("MenuGraphic"), key);
+            var sett = Compression.MenuGraphicSettingFactory.CreateGraphicSetting(node.SelectSingleNode("MenuGraphic"), key);
             
             if (sett != null)
                 MenuGraphicSetting = sett;

@@ -41,8 +41,8 @@ namespace TalsaVio.Settings.Menu
         public void ReadFromXml(XmlNode node, string key)
         {
             key = "";
-            PageId = node.ReadXmlString(VelvimexXmlEncryptedReader.XML_TAG_PAGE_ID, PageId, key);
-            AutoNextOnOkValidation = node.ReadXmlBoolean(VelvimexXmlEncryptedReader.XML_TAG_AUTO_NEXT_PAGE_ON_OK_VALIDATION, false, key);
+            PageId = VelvimexXmlEncryptedReader.ReadElement(node, VelvimexXmlEncryptedReader.XML_TAG_PAGE_ID, PageId, key);
+            AutoNextOnOkValidation = VelvimexXmlEncryptedReader.ReadElement(node, VelvimexXmlEncryptedReader.XML_TAG_AUTO_NEXT_PAGE_ON_OK_VALIDATION, false, key);
         }
 
         #endregion

@@ -2,12 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 using TalsaVio.ADF;
-using TalsaVio.Menu;
-using TalsaVio.Menu.DataLayout;
-using TalsaVio.Menu.MenuFields;
-using TalsaVio.Menu.MenuGraphic;
-using TalsaVio.MenuNavigation_v2;
-using TalsaVio.Utilities.Parser;
 using TalsaVio.XML;
 using TalsaVio.Settings.DataLayout;
 using TalsaVio.Settings.Field;
@@ -108,14 +102,14 @@ namespace TalsaVio.Settings.Menu
             FieldSettings.Clear();
             key = "";
 
-            DialogTitle = XmlHelpers.ReadXmlElementValueAsString(node, Constants.Xml_DiaTitle, "", key);
-            MenuTitle = XmlHelpers.ReadXmlElementValueAsString(node, Constants.AdfTtl, "", key);
-            MenuGuid = XmlHelpers.ReadXmlElementValueAsString(node, Constants.XmlMenuGuid, Guid.NewGuid().ToString(), key);
-            Show = XmlHelpers.ReadXmlElementValueAsBool(node, Constants.Xml_MenuShow, false, key);
+            DialogTitle = VelvimexXmlEncryptedReader.ReadElement(node, Constants.Xml_DiaTitle, "", key);
+            MenuTitle = VelvimexXmlEncryptedReader.ReadElement(node, Constants.AdfTtl, "", key);
+            MenuGuid = VelvimexXmlEncryptedReader.ReadElement(node, Constants.XmlMenuGuid, Guid.NewGuid().ToString(), key);
+            Show = VelvimexXmlEncryptedReader.ReadElement(node, Constants.Xml_MenuShow, false, key);
 
             //get MENUGRAPHIC LINES
             var menuGraphic = node.SelectSingleNode(Constants.XmlMenuGraphic);
-            var className = XmlHelpers.ReadXmlAttributeValue(menuGraphic, Constants.XmlMenuType, "").ToLower();
+            var className = VelvimexXmlReader.ReadAttribute(menuGraphic, Constants.XmlMenuType, "").ToLower();
             if (className == Constants.XmlMenuGraphicWindowsMobile)
             {
                 var menuGraphicWindowsMobileSetting = new MenuGraphicWindowsMobileSetting();
