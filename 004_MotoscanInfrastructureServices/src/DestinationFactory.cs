@@ -1,4 +1,4 @@
-using Motoscan.Core.Model;
+using Cylario.Core.Model;
 using TalsaVio.Settings.DataLayout;
 using System;
 using System.Collections.Generic;
