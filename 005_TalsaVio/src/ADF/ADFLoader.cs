@@ -215,7 +215,7 @@ namespace TalsaVio.ADF
 		{
 			var managers = new List<ADFRuleManager>();
 
-			var ruleNodes = node.SelectNodes ("//Rule");
+			var ruleNodes = node.SelectNodes ("ADF/Rule");
 			if (ruleNodes == null)
 				return managers;
 

@@ -148,6 +148,8 @@ namespace TalsaVio.ADF
                     runningBuffer += dataCopy.DataResult;
                     switch (dataCopy.ActionResult)
                     {
+                        case ActionResult.Failed:
+                        case ActionResult.Cancel:
                         case ActionResult.Error:
 
                             if (ActionExecuted != null)
@@ -156,7 +158,7 @@ namespace TalsaVio.ADF
                                                                    originalValue, dataCopy.DataResult, runningBuffer,
                                                                    dataCopy.Message, dataCopy.ActionResult));
 
-                            actionResult = new ExecutionResult(this.originalValue, ActionResult.Error);
+                            actionResult = new ExecutionResult(this.originalValue, dataCopy.ActionResult);
                             break;
 
                         case ActionResult.ValueReturned:
