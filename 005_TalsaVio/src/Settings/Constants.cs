@@ -14,6 +14,7 @@ namespace TalsaVio.Settings
 
         public const string XmlMenuDataEntry = "Menu";
         public const string XmlMenuType = "xsi:type";
+        public const string XmlSchemaInstance = "http://www.w3.org/2001/XMLSchema-instance";
         public const string XmlTimeAndDate = "TimeAndDateMenu";
         public const string Xml_DiaTitle = "DialogTitle";
         public const string AdfTtl = "MenuTitle";

@@ -201,7 +201,7 @@ namespace TalsaVio.Settings
                     // Clear then read gateway config setting
                     _gatewaySettings.Clear();
                     foreach (XmlNode settingNode in
-                        document.SelectNodes(Constants.XmlGatewaySetting))
+                        document.SelectNodes(Constants.XmlMasterNode + "/" + Constants.XmlGatewaySetting + "/*"))
                     {
                         var gWtSetting = Compression.GatewaySettingFactory.CreateGatewaySetting(settingNode, key);
                         if (gWtSetting != null)
@@ -209,8 +209,8 @@ namespace TalsaVio.Settings
                     }
 
                     // Clear then read field config setting 
-                    var menuSettingDataNode = document.SelectNodes(Constants.
-                        XmlMenuSetting);
+                    var menuSettingDataNode = document.SelectNodes(Constants.XmlMasterNode + "/" +
+                        Constants.XmlMenuSetting + "/*");
                     _menuSettings.Clear();
                     foreach (XmlNode settingNode in menuSettingDataNode)
                     {
@@ -278,10 +278,10 @@ namespace TalsaVio.Settings
                 //encrypt the setting string so it can't be read in notepad.
 
                 //write the upload key to the xml. Overall encrypted in the end.
+                writer.WriteStartElement(Constants.XmlDevice);
                 writer.WriteAttributeString(Constants.XmlAttKey, EncryptText(GeneralSetting.ConfigGuid, key));
 
                 //write general setting
-                writer.WriteStartElement(Constants.XmlDevice);
                 GeneralSetting.WriteToXml(writer, "");
                 writer.WriteStartElement(Constants.XmlGatewaySetting);
 

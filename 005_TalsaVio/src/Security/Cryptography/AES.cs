@@ -7,7 +7,7 @@ namespace TalsaVio.Security.Cryptography
 {
     public class AESHelper
     {
-        internal string defaultIv = "uddh";
+        internal string defaultIv = "uddh7Kq2vXm9Lp4w";
 
         /// <summary>
         /// Decrypts a string

@@ -34,7 +34,8 @@ namespace TalsaVio.Settings.DataLayout
 
 		    key = "";
 
-			writer.WriteStartElement("layout");
+			writer.WriteStartElement(StrStandardXmlElements.ACQUISITION);
+				writer.WriteAttributeString(StrStandardXmlElements.CLASSNAME_ATTRIBUTE, "MotoscanDataLayoutSetting");
 				writer.WriteAttributeString("type", "Text");
 				manager.WriteElementString("appendTextQualificationToText", Convert.ToString(AppendTextQualificationToText), key);
 				writer.WriteStartElement("columns");

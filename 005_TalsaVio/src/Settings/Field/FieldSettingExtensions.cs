@@ -24,7 +24,7 @@ namespace TalsaVio.Settings.Field
         public static List<MenuPageContect> FindPageContects(this IEnumerable<IBaseFieldSetting> fFields, List<IMenuPage> menuPages)
         {
             //sort the field settings bo tthe peroper order for the page contects
-            List<IBaseFieldSetting> fs = fFields.OrderBy(x => x.GetClassName).ToList();
+            List<IBaseFieldSetting> fs = fFields.OrderBy(x => x.MenuPageId).ToList();
 
             //setup source stings for Menu ID based page contects
             string pageContect = "";
@@ -34,14 +34,14 @@ namespace TalsaVio.Settings.Field
 
             foreach (var item in fs)
             {
-                if (pageContect != item.GetClassName)
+                if (pageContect != item.MenuPageId)
                 {
                     new_contect = new MenuPageContect()
                     {
-                        MenuPage = menuPages.Single(z => z.GetClassName == item.GetClassName),
+                        MenuPage = menuPages.Single(z => z.PageId == item.MenuPageId),
                     };
 
-                    pageContect = item.GetClassName;
+                    pageContect = item.MenuPageId;
 
                     contects.Add(new_contect);
                 }

@@ -239,6 +239,7 @@ namespace TalsaVio.Settings.Field
         {
             FieldSettingGuid = XML.VelvimexXmlReader.ReadAttribute(node, "dataGUID", "");
             ShowField = XML.VelvimexXmlReader.ReadElement(node, "dataShowField", true);
+            IsKeyField = XML.VelvimexXmlReader.ReadElement(node, "dataIsKeyField", false);
             IncludeField = XML.VelvimexXmlReader.ReadElement(node, "dataIncludeField", true);
             MenuPageId = XML.VelvimexXmlReader.ReadElement(node, "dataMenuPageID", MenuPageId);
             FieldTitle = XML.VelvimexXmlReader.ReadElement(node, "dataFieldTitle", "");

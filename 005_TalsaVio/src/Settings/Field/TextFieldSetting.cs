@@ -436,6 +436,7 @@ namespace TalsaVio.Settings.Field
             writer.WriteStartElement("field");
             writer.WriteAttributeString("value_type", "string");
             writer.WriteAttributeString("guid", FieldSettingGuid);
+            writer.WriteAttributeString("Type", GetClassName);
 
 
             writer.WriteElementString("field_title", FieldTitle);
@@ -549,7 +550,7 @@ namespace TalsaVio.Settings.Field
             TalsaVio.ADF.ADFLoader adfloader = new ADFLoader();            
             AdfRulesList = adfloader.ReadFromXml(node);
 
-            foreach (XmlNode bindedFieldGuidNode in node.SelectNodes("app_identifier"))
+            foreach (XmlNode bindedFieldGuidNode in node.SelectNodes(StringTable.Lookup(30014) + "/app_identifier"))
             {
                 string guid = VelvimexXmlReader.ReadElement(bindedFieldGuidNode, "app_identifier_value", "");
 
@@ -559,7 +560,7 @@ namespace TalsaVio.Settings.Field
                 }                
             }
 
-            foreach (XmlNode bindedFieldGuidNode in node.SelectNodes("binded_field"))
+            foreach (XmlNode bindedFieldGuidNode in node.SelectNodes("binded_fields/field"))
             {
                 string guid = VelvimexXmlReader.ReadElement(bindedFieldGuidNode, "guid", "");
 

@@ -151,7 +151,7 @@ namespace TalsaVio.Settings.Gateway
             this.UploadToRecordSubDirectory = VelvimexXmlReader.ReadElement(node, "uploadtorecordsubdirectory", false);
             this.CheckForDatabaseUpdate = VelvimexXmlReader.ReadElement(node, "checkfordatabaseupdate", false);
 
-            foreach (XmlNode xf in node.SelectNodes("layoutfieldcolumn"))
+            foreach (XmlNode xf in node.SelectNodes("importfilenamelayout/" + StrStandardXmlElements.COLUMN))
             {
                 ILayoutColumnSetting lcs = Compression.LayoutColumnFactory.CreateColumnSetting(xf, key);
 

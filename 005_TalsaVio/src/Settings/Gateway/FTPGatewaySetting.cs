@@ -125,7 +125,7 @@ namespace TalsaVio.Settings.Gateway
                         
             using(VelvimexXmlEncryptedWriter nw = new VelvimexXmlEncryptedWriter(writer))
             {
-                writer.WriteAttributeString("deviceos", SettingsManager.DeviceOs.WindowsMobile.ToString());
+                writer.WriteAttributeString("deviceos", "ftpgateway");
                 nw.WriteElement("host", Host);
                 nw.WriteElement("directory", Directory);
                 nw.WriteElement("user", User, key);
@@ -164,7 +164,7 @@ namespace TalsaVio.Settings.Gateway
             this.Name = VelvimexXmlReader.ReadElement(node, "name", "");
             this.Description = VelvimexXmlReader.ReadElement(node, "description", "");
 
-            foreach (XmlNode xf in node.SelectNodes("layoutfieldcolumn"))
+            foreach (XmlNode xf in node.SelectNodes("importfilenamelayout/" + StrStandardXmlElements.COLUMN))
             {
                 ILayoutColumnSetting lcs = Compression.LayoutColumnFactory.CreateColumnSetting(xf, key);
 

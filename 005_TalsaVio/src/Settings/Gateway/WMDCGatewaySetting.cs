@@ -147,6 +147,7 @@ namespace TalsaVio.Settings.Gateway
 
             writer.WriteStartElement("GatewaySetting");
             writer.WriteAttributeString("Type", "WMDCGatewaySetting");
+            writer.WriteAttributeString("deviceos", "wmdesktop");
 
             enc_writer.WriteElement("FileRootDirectory", FileRootDirectory, key);   
             enc_writer.WriteElement("AppendToExistingFile", AppendToExisitingFile, key);
@@ -191,7 +192,7 @@ namespace TalsaVio.Settings.Gateway
             
             SyncTimeOnDocking = VelvimexXmlEncryptedReader.ReadElement(node, "SyncTimeOnDocking", true, key);
 
-            foreach (XmlNode columnNode in node.SelectNodes("ColumnSetting"))
+            foreach (XmlNode columnNode in node.SelectNodes("FileNameLayout/" + StrStandardXmlElements.COLUMN))
             {
                 ILayoutColumnSetting col = Compression.LayoutColumnFactory.CreateColumnSetting(columnNode, key);
 

@@ -118,7 +118,7 @@ namespace TalsaVio.Settings.General
                 key = "";
 
                 // Device OS value
-                writer.WriteAttributeString("xsi:type", SettingsManager.DeviceOs.Android.ToString());
+                writer.WriteAttributeString("xsi", "type", Constants.XmlSchemaInstance, SettingsManager.DeviceOs.Android.ToString());
                 
             wr.WriteElementString("ConfigGuid", ConfigGuid, key);
             wr.WriteElementString("ConfigRevision", Convert.ToString(ConfigRevision), key);
@@ -151,7 +151,7 @@ namespace TalsaVio.Settings.General
             ConfigGuid = VelvimexXmlEncryptedReader.ReadElement(node, "ConfigGuid", Guid.NewGuid().ToString(), key);
 
             KeyboardWedgeScannerPrefix = VelvimexXmlReader.ReadElement(node, "KeyboardWedgeScannerPrefix", "");
-            BarcodeContainsAIMSymbology = VelvimexXmlReader.ReadElement(node, "BarcodeContainsAIMSymbology", false);
+            BarcodeContainsAIMSymbology = Convert.ToBoolean(VelvimexXmlReader.ReadElementBase64(node, "BarcodeContainsAIMSymbology", "False"));
 
         }
 #endregion

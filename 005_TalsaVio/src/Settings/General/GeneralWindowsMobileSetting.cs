@@ -74,7 +74,7 @@ namespace TalsaVio.Settings.General
 
 			VelvimexXmlEncryptedWriter ws = new VelvimexXmlEncryptedWriter(writer);
 			key = "";
-			writer.WriteAttributeString("deviceos", SettingsManager.DeviceOs.WindowsMobile.ToString());
+			writer.WriteAttributeString("xsi", "type", Constants.XmlSchemaInstance, SettingsManager.DeviceOs.WindowsMobile.ToString());
 			ws.WriteElementString("configguid", ConfigGuid, key);
 			ws.WriteElementString("configrevision", m_ConfigRevision.ToString(), key);
 			ws.WriteElementString("configdescription", m_ConfigDescription, key);

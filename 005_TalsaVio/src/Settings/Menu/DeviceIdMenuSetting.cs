@@ -127,16 +127,16 @@ namespace TalsaVio.Settings.Menu
             menuGuid = VelvimexXmlEncryptedReader.ReadElement(node, "MenuGuid", Guid.NewGuid().ToString(), key);
             show = VelvimexXmlEncryptedReader.ReadElement(node, "Show", true, key);
 
-            ndSetting = node.SelectSingleNode("setting");
-            strId = VelvimexXmlReader.ReadAttribute(ndSetting, "name", "").ToLower();
+            ndSetting = node.SelectSingleNode(VelvimexXmlEncryptedWriter.XML_TAG_GRAPHICS);
+            strId = VelvimexXmlReader.ReadAttribute(ndSetting, VelvimexXmlEncryptedReader.XML_TAG_DEVICE_OS, "").ToLower();
 
-            if (strId == "menugraphicwindowsmobilesetting")
+            if (strId == VelvimexXmlEncryptedReader.XML_VALUE_WINDOWS_MOBILE)
             {
                 MenuGraphicWindowsMobileSetting wm = new MenuGraphicWindowsMobileSetting();
                 wm.ReadFromXml(ndSetting, key);
                 MenuGraphicSetting = wm;
             }
-            else if (strId == "menugraphicandroidsetting")
+            else if (strId == VelvimexXmlEncryptedReader.XML_VALUE_ANDROID)
             {
                 MenuGraphicAndroidSetting and = new MenuGraphicAndroidSetting();
                 and.ReadFromXml(ndSetting, key);

@@ -6,7 +6,7 @@ namespace TalsaVio.Settings.Menu
     public class MenuPageContect
     {
         private IMenuPage menuPage;
-        private List<IBaseFieldSetting> fieldSettings;
+        private List<IBaseFieldSetting> fieldSettings = new List<IBaseFieldSetting>();
 
         public IMenuPage MenuPage
         {

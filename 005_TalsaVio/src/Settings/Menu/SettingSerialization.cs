@@ -210,7 +210,7 @@ namespace TalsaVio.Settings.Menu
             var wr = new VelvimexXmlEncryptedWriter(writer);
 
             writer.WriteStartElement("Menu");
-            writer.WriteAttributeString("xsi:type", "StandardMenu");
+            writer.WriteAttributeString("xsi", "type", Constants.XmlSchemaInstance, "StandardMenu");
 
             wr.WriteElementString("MenuGuid", MenuGuid, key);
             wr.WriteElementString("DialogTitle", DialogTitle, key);
@@ -275,7 +275,7 @@ namespace TalsaVio.Settings.Menu
             if (graphicSett != null)
                 MenuGraphicSetting = graphicSett;
 
-            var temp = node.SelectNodes("Fields/BaseField");
+            var temp = node.SelectNodes("Fields/*");
             if (temp != null)
             {
                 foreach (XmlNode fldNode in temp)
@@ -539,7 +539,7 @@ namespace TalsaVio.Settings.Menu
 
             var wr = new VelvimexXmlEncryptedWriter(writer);
 
-            writer.WriteAttributeString("xsi:type", "PicklistMenu");
+            writer.WriteAttributeString("xsi", "type", Constants.XmlSchemaInstance, "PicklistMenu");
 
             wr.WriteElementString("MenuGuid", MenuGuid, key);
             wr.WriteElementString("DialogTitle", DialogTitle, key);

@@ -85,7 +85,7 @@ namespace TalsaVio.Settings.Menu
             key = "";
             var xmlEncrypt = new VelvimexXmlEncryptedWriter(writer);
             writer.WriteStartElement(Constants.XmlMenuDataEntry);
-            writer.WriteAttributeString(Constants.XmlMenuType,
+            writer.WriteAttributeString("xsi", "type", Constants.XmlSchemaInstance,
                 Constants.XmlTimeAndDate);
             xmlEncrypt.WriteElementString(Constants.Xml_DiaTitle, DialogTitle, key);
             xmlEncrypt.WriteElementString(Constants.AdfTtl, MenuTitle, key);
@@ -109,7 +109,7 @@ namespace TalsaVio.Settings.Menu
 
             //get MENUGRAPHIC LINES
             var menuGraphic = node.SelectSingleNode(Constants.XmlMenuGraphic);
-            var className = VelvimexXmlReader.ReadAttribute(menuGraphic, Constants.XmlMenuType, "").ToLower();
+            var className = VelvimexXmlReader.ReadAttribute(menuGraphic, VelvimexXmlEncryptedReader.XML_TAG_DEVICE_OS, "").ToLower();
             if (className == Constants.XmlMenuGraphicWindowsMobile)
             {
                 var menuGraphicWindowsMobileSetting = new MenuGraphicWindowsMobileSetting();
