@@ -1,0 +1,28 @@
+// Stand-in for Xamarin.Android's Android.App.Application: the process-wide application context and the device's data folder.
+using System;
+using System.IO;
+using Android.Content;
+using Android.Runtime;
+
+namespace Android.App
+{
+    public class Application : Context
+    {
+        private static Application _current;
+
+        /// <summary>The device's data folder (ANDROID_DATA, else "data" beside the program); FilesDir, databases and preferences live under it.</summary>
+        public static string DataDirectory { get; set; } =
+            Environment.GetEnvironmentVariable("ANDROID_DATA") ?? Path.Combine(AppContext.BaseDirectory, "data");
+
+        /// <summary>The running application; a plain one until the app's [Application] class is created.</summary>
+        public static Context Context => _current ?? new Application();
+
+        public Application() { _current = this; }
+        public Application(IntPtr handle, JniHandleOwnership transfer) : this() { }
+
+        public override Context ApplicationContext => this;
+
+        public virtual void OnCreate() { }
+        public virtual void OnLowMemory() { }
+    }
+}
