@@ -3,7 +3,6 @@ using Android.Views;
 using Android.OS;
 using AndroidX.Fragment.App;
 using AndroidX.RecyclerView.Widget;
-using TalsaVio.Processes;
 using Motoscan.Adapters;
 using TalsaVio.Settings;
 using TalsaVio.Settings.Menu;

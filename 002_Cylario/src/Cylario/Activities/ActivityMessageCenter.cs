@@ -55,7 +55,7 @@ namespace Cylario.Activities
             _layoutManager = new LinearLayoutManager(this);
             _recyclerView.SetLayoutManager(_layoutManager);
 
-            var message_center = new MessageCenter(this, CylarioApplication.CylarioInstance.MessageCenterRepository);
+            var message_center = new MessageCenter(this, Motoscan.MotoscanApplication.MotoscanInstance.MessageCenterRepository);
             message_center.AllMessagesRead();
 
             _messageCenterDtos = message_center.GetMessages();
@@ -66,7 +66,7 @@ namespace Cylario.Activities
             _recyclerView.SetAdapter(_adapter);
         }
 
-        public override void OnUserInteraction() { CylarioApplication.CylarioInstance.ResetLogoutTimer(); }
+        public override void OnUserInteraction() { Motoscan.MotoscanApplication.MotoscanInstance.ResetLogoutTimer(); }
 
         private void ListenForMessageUpdates()
         {

@@ -9,6 +9,7 @@ using Bumptech.Glide;
 using System;
 using AndroidX.Core.Content;
 using Java.IO;
+using File = Java.IO.File;
 
 namespace Cylario.Activities
 {
@@ -45,7 +46,7 @@ namespace Cylario.Activities
             };
         }
 
-        public override void OnUserInteraction() { CylarioApplication.CylarioInstance.ResetLogoutTimer(); }
+        public override void OnUserInteraction() { Motoscan.MotoscanApplication.MotoscanInstance.ResetLogoutTimer(); }
         public override void OnBackPressed()
         {
             var data = new Intent();

@@ -8,6 +8,7 @@ using Android.Database.Sqlite;
 using Android.Runtime;
 using AndroidX.Preference;
 using Cylario.Repositories;
+using Cylario.Database;
 using NLog;
 using SQLite;
 

@@ -11,7 +11,7 @@ namespace Cylario.Utilities
         public string CalculateMd5Hash(string input)
         {
             // step 1, calculate MD5 hash from input  
-            MD5 md5 = System.Security.Cryptography.MD5.Create();
+            System.Security.Cryptography.MD5 md5 = System.Security.Cryptography.MD5.Create();
             byte[] inputBytes = System.Text.Encoding.ASCII.GetBytes(input);
             byte[] hash = md5.ComputeHash(inputBytes);
 

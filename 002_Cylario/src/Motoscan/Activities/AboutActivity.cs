@@ -4,13 +4,14 @@ using System.Timers;
 using Android.OS;
 using AndroidX.AppCompat.App;
 using Android.Widget;
-using Motoscan.Utilities;
+using Cylario.Utilities;
 using Android.Views;
 using Android.Text.Method;
 using Android.Text;
 using AndroidX.AppCompat.Widget;
 using Motoscan.Fragments;
 using AndroidX.Fragment.App;
+using Timer = System.Timers.Timer;
 
 namespace Motoscan.Activities
 {
@@ -75,7 +76,7 @@ namespace Motoscan.Activities
                     ft.Remove(prev);
                 }
                 ft.AddToBackStack(null);
-                LicensesFragment fragment = LicensesFragment.NewInstance(submit: true);
+                LicensesFragment fragment = LicensesFragment.NewInstance(showCloseButton: true);
                 fragment.Show(ft, "licensesDialogFragment");
             };
         }

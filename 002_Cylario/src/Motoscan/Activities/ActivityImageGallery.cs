@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Android.App;
+using Cylario.Activities;
 
 namespace Motoscan.Activities;
 

@@ -1,6 +1,5 @@
 using Android.Widget;
 using AndroidX.Fragment.App;
-using Motoscan.Enums;
 
 namespace Motoscan.Fragments
 {

@@ -1,12 +1,12 @@
 using Android.Content;
 using AndroidX.Preference;
-using Motoscan.Repositories;
+using Cylario.Repositories;
 using Motoscan.Settings;
-using Motoscan.Utilities;
+using Cylario.Utilities;
 using TalsaVio.Settings;
 using System;
 using System.IO;
-using Xamarin.Essentials;
+using Cylario.Preferences;
 
 namespace Motoscan.Preferences
 {
@@ -18,7 +18,7 @@ namespace Motoscan.Preferences
         private static readonly object SyncRoot = new object();
 
         private static RegistrationRepository _motoscanRepository;
-        private static MotoscanLookupDatabase _lookupDatabase;
+        private static CylarioLookupDatabase _lookupDatabase;
         private static MessageCenterRepository _messageCenterRepository;
 
         private Java.Util.Timer _logoutTimer;
@@ -52,7 +52,7 @@ namespace Motoscan.Preferences
 
             _motoscanRepository = new RegistrationRepository(context);
             _messageCenterRepository = new MessageCenterRepository(context);
-            _lookupDatabase = new MotoscanLookupDatabase(context);
+            _lookupDatabase = new CylarioLookupDatabase(context);
 
             LoadSettings();
 
@@ -73,7 +73,7 @@ namespace Motoscan.Preferences
             }
         }
 
-        public MotoscanLookupDatabase LookupDatabase
+        public CylarioLookupDatabase LookupDatabase
         {
             get
             {
@@ -186,14 +186,14 @@ namespace Motoscan.Preferences
 
 
 
-                if (!Account.LoggedIn || !File.Exists(Folders.ConfigurationFile) || (Account.MotoscanAccountType == AccountType.Demo && File.Exists(Folders.ConfigurationDemoFile)))
+                if (!Account.LoggedIn || !File.Exists(Folders.ConfigurationFile) || (Account.CylarioAccountType == AccountType.Demo && File.Exists(Folders.ConfigurationDemoFile)))
                 {
                     SettingManager = SettingsManagerFactory.GetSettingsManager(SettingsManager.DeviceOs.Android);
                     SettingManager.LoadDeviceConfig(Folders.ConfigurationDemoFile, "000000");
                     _motoscanRepository.CleanUpMenues(SettingManager.MenuSettings);
                     _motoscanRepository.CleanupBadReferences();
                     Account.LoggedIn = false;
-                    Account.MotoscanAccountType = AccountType.Demo;
+                    Account.CylarioAccountType = AccountType.Demo;
                 }
                 else
                 {
@@ -202,7 +202,7 @@ namespace Motoscan.Preferences
                 }
 
 
-                if (Account.MotoscanAccountType == AccountType.Demo || Account.MotoscanAccountType == AccountType.Trial)
+                if (Account.CylarioAccountType == AccountType.Demo || Account.CylarioAccountType == AccountType.Trial)
                 {
                     _lookupDatabase.ReplaceDatabase(Folders.ConfigurationDemoLookupDbFile);
                 }

@@ -2,10 +2,8 @@ using System;
 using Android.Content;
 using Android.App;
 using Android.Database;
-using Motoscan.Infrastructure.Database.Models;
 using SQLite;
 using NLog;
-using Motoscan.Core;
 using TalsaVio;
 
 namespace Motoscan.Receivers

@@ -1,8 +1,8 @@
 using System.Text;
-using Motoscan.Core.Interfaces;
-using Motoscan.Core.Model;
+using Cylario.Core.Interfaces;
+using Cylario.Core.Model;
 using Motoscan.Infrastructure.Services;
-using Motoscan.Repositories;
+using Cylario.Repositories;
 using TalsaVio.Settings;
 using TalsaVio.Settings.Field;
 using TalsaVio.Settings.Gateway;
@@ -121,7 +121,7 @@ internal class FtpDataUploader : IDataUploader
             {
                 string Message = "Could not connect to ftp host " + _ftpGatewaySetting.Host;
                 Logger.Error(e, Message);
-                throw new MotoscanServiceCouldNotConnectException(_ftpGatewaySetting.Host, Message);
+                throw new CylarioServiceCouldNotConnectException(_ftpGatewaySetting.Host, Message);
             }
 
             try
@@ -132,7 +132,7 @@ internal class FtpDataUploader : IDataUploader
             {
                 string Message = "Could not login on ftp server " + _ftpGatewaySetting.Host;
                 Logger.Error(Message);
-                throw new MotoscanServiceUnauthorizedException(_ftpGatewaySetting.Host, Message);
+                throw new CylarioServiceUnauthorizedException(_ftpGatewaySetting.Host, Message);
             }
 
             try
@@ -148,7 +148,7 @@ internal class FtpDataUploader : IDataUploader
             {
                 string Message = "Could not create subdirectory folder " + filePath + " on ftp server";
                 Logger.Error(Message);
-                throw new MotoscanServiceDestinationDirectoryCreateException(filePath, Message);
+                throw new CylarioServiceDestinationDirectoryCreateException(filePath, Message);
             }
 
             try
@@ -160,7 +160,7 @@ internal class FtpDataUploader : IDataUploader
             {
                 string Message = "Could not change to directory " + filePath + " on ftp server";
                 Logger.Error(Message);
-                throw new MotoscanServiceDestinationDirectoryChangeException(filePath, Message);
+                throw new CylarioServiceDestinationDirectoryChangeException(filePath, Message);
             }
 
             string completeFtpPath = filePath + fileDestination.FileName;
@@ -179,7 +179,7 @@ internal class FtpDataUploader : IDataUploader
                     string Message = "Could not delete file " + fileDestination.FileName +
                                      " on ftp server";
                     Logger.Error(Message);
-                    throw new MotoscanServiceFileDeleteException(fileDestination.FileName, Message);
+                    throw new CylarioServiceFileDeleteException(fileDestination.FileName, Message);
                 }
             }
 
@@ -194,7 +194,7 @@ internal class FtpDataUploader : IDataUploader
                         "Transfered data-length is not equal to file length. Local length is {0} and transfered length is {1}",
                             data.Length, dataTransfered);
                     Logger.Error(Message);
-                    throw new MotoscanServiceFileUploadException(fileDestination.FileName, Message);
+                    throw new CylarioServiceFileUploadException(fileDestination.FileName, Message);
                 }
 
                 var fileTransferred = await ftp.FileExists2Async(fileDestination.FileName);
@@ -203,7 +203,7 @@ internal class FtpDataUploader : IDataUploader
                     string Message = "File " + fileDestination.FileName +
                                      " does not exist on server";
                     Logger.Error(Message);
-                    throw new MotoscanServiceFileUploadException(fileDestination.FileName, Message);
+                    throw new CylarioServiceFileUploadException(fileDestination.FileName, Message);
                 }
 
                 Logger.Info(" Ftp upload done. File " + completeFtpPath);
@@ -213,14 +213,14 @@ internal class FtpDataUploader : IDataUploader
                 string Message = ("File " + filePath + "/" + fileDestination.FileName +
                                                       " does already exist on ftp Server. Motoscan does not allow two files with same file name");
                 Logger.Warn(Message);
-                throw new MotoscanServiceFileAlreadyExistException(filePath + "/" + fileDestination.FileName, Message);
+                throw new CylarioServiceFileAlreadyExistException(filePath + "/" + fileDestination.FileName, Message);
                
             }
             else
             {
                 string Message = "Could not connect to ftp host " + _ftpGatewaySetting.Host;
                 Logger.Error(Message);
-                throw new MotoscanServiceCouldNotConnectException(_ftpGatewaySetting.Host, Message);
+                throw new CylarioServiceCouldNotConnectException(_ftpGatewaySetting.Host, Message);
             }
 
         }

@@ -1,5 +1,5 @@
-using Motoscan.Core.Interfaces;
-using Motoscan.Core.Model;
+using Cylario.Core.Interfaces;
+using Cylario.Core.Model;
 using Motoscan.Infrastructure.Services;
 using TalsaVio.Settings.Gateway;
 using NLog;
@@ -58,7 +58,7 @@ internal class FtpDatabaseDownloader : IRegistrationDatabaseDownloaderService
             catch (Exception excp)
             {
                 Logger.Error(excp, "Could not connect to ftp");
-                throw new MotoscanServiceCouldNotConnectException(_ftpGatewaySetting.Host,
+                throw new CylarioServiceCouldNotConnectException(_ftpGatewaySetting.Host,
                     "Could not connect to ftp");
             }
 
@@ -69,7 +69,7 @@ internal class FtpDatabaseDownloader : IRegistrationDatabaseDownloaderService
             catch (Exception excep)
             {
                 Logger.Error(excep, "Could not login to ftp");
-                throw new MotoscanServiceUnauthorizedException(_ftpGatewaySetting.Host,
+                throw new CylarioServiceUnauthorizedException(_ftpGatewaySetting.Host,
                     "Could not login to ftp");
             }
 
@@ -81,7 +81,7 @@ internal class FtpDatabaseDownloader : IRegistrationDatabaseDownloaderService
             catch (Exception cexcp)
             {
                 Logger.Error(cexcp, "Could not change ftp directory");
-                throw new MotoscanServiceDestinationDirectoryChangeException(targetDirectory,
+                throw new CylarioServiceDestinationDirectoryChangeException(targetDirectory,
                     "Could not change ftp directory");
             }
 
@@ -131,7 +131,7 @@ internal class FtpDatabaseDownloader : IRegistrationDatabaseDownloaderService
             catch (Exception excp)
             {
                 Logger.Error(excp, "Could not connect to ftp");
-                throw new MotoscanServiceCouldNotConnectException(_ftpGatewaySetting.Host,
+                throw new CylarioServiceCouldNotConnectException(_ftpGatewaySetting.Host,
                     "Could not connect to ftp");
             }
 
@@ -142,7 +142,7 @@ internal class FtpDatabaseDownloader : IRegistrationDatabaseDownloaderService
             catch (Exception excep)
             {
                 Logger.Error(excep, "Could not login to ftp");
-                throw new MotoscanServiceUnauthorizedException(_ftpGatewaySetting.Host,
+                throw new CylarioServiceUnauthorizedException(_ftpGatewaySetting.Host,
                     "Could not login to ftp");
             }
 
@@ -154,7 +154,7 @@ internal class FtpDatabaseDownloader : IRegistrationDatabaseDownloaderService
             catch (Exception cexcp)
             {
                 Logger.Error(cexcp, "Could not change ftp directory");
-                throw new MotoscanServiceDestinationDirectoryChangeException(_ftpGatewaySetting.Directory,
+                throw new CylarioServiceDestinationDirectoryChangeException(_ftpGatewaySetting.Directory,
                     "Could not change ftp directory");
             }
 
@@ -191,7 +191,7 @@ internal class FtpDatabaseDownloader : IRegistrationDatabaseDownloaderService
             else
             {
                 Logger.Error(targetDirectory + "MotoScanDB.sqlite does not exist");
-                throw new MotoscanServiceFileDoesNotExistException(targetDirectory,
+                throw new CylarioServiceFileDoesNotExistException(targetDirectory,
                     targetDirectory + " does not exist");
             }
         }
@@ -202,12 +202,12 @@ internal class FtpDatabaseDownloader : IRegistrationDatabaseDownloaderService
                 Logger.Error(ftpException, "Could not download database");
             }
 
-            if (exc is MotoscanServiceException)
+            if (exc is CylarioServiceException)
             {
                 throw;
             }
 
-            throw new MotoscanServiceFileDownloadException(targetDirectory + "/MotoScanDB.sqlite",
+            throw new CylarioServiceFileDownloadException(targetDirectory + "/MotoScanDB.sqlite",
                 "Could not download database");
         }
         finally

@@ -1,0 +1,9 @@
+namespace Cylario.Preferences
+{
+    public enum AccountType
+    {
+        Demo,
+        Trial,
+        Licensed
+    }
+}

@@ -1,0 +1,10 @@
+namespace Cylario.Repositories
+{
+    public enum MessageLevel
+    {
+        None,
+        Information,
+        Warning,
+        Error
+    }
+}

@@ -1,0 +1,8 @@
+namespace Motoscan.Services.DataSyncService;
+
+internal interface IDataUploader
+{
+    string DataUploaderName { get; }
+
+    Task<bool> UploadDataAsync();
+}
