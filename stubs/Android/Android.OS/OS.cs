@@ -18,6 +18,8 @@ namespace Android.OS
         public void PutInt(string key, int value) => Put(key, value);
         public string GetString(string key) => Get<string>(key, null);
         public bool GetBoolean(string key) => Get(key, false);
+        /// <summary>The value of that key when it is a Java object (e.g. a Uri extra), else null.</summary>
+        public Java.Lang.Object Get(string key) => Get<Java.Lang.Object>(key, null);
     }
 
     public enum BuildVersionCodes { JellyBeanMr1 = 17, M = 23, Q = 29, UpsideDownCake = 34 }
