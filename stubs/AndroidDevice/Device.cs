@@ -36,6 +36,7 @@ namespace AndroidDevice
         private static Thread _mainThread;
         private static Exception _crash;
         private static Device _running;
+        private static int _hostBusy;
 
         private Application _app;
         private HashSet<ExternalRequest> _staleRequests = new();
@@ -57,6 +58,7 @@ namespace AndroidDevice
             Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", files);
             _staleRequests = ActivityStack.ExternalRequests.ToHashSet();
             _firstMessage = ActivityStack.Messages.Length;
+            _hostBusy = BusyThreads();
             OnMain(() =>
             {
                 var type = App.GetTypes().Single(t => t.GetCustomAttribute<ApplicationAttribute>() != null);
@@ -109,7 +111,7 @@ namespace AndroidDevice
                 ?? throw new DeviceException("no visible view " + id + (index > 0 ? " #" + index : ""));
         }
 
-        /// <summary>Closes the app: open dialogs are dismissed and the activities finish, top first.</summary>
+        /// <summary>Closes the app: open dialogs are dismissed and the activities finish, top first; the main thread ends.</summary>
         public void Dispose()
         {
             if (_running != this) return;
@@ -120,6 +122,9 @@ namespace AndroidDevice
                 foreach (var a in ActivityStack.Activities.Reverse()) a.Finish();
             });
             Settle();
+            Looper.MainLooper.Quit();
+            _mainThread.Join();
+            _mainThread = null;
         }
 
         private void Execute(string command, string arg, string rest)
@@ -374,9 +379,18 @@ namespace AndroidDevice
             return result;
         }
 
+        /// <summary>The thread-pool threads at work, the caller's own left out.</summary>
+        private static int BusyThreads()
+        {
+            ThreadPool.GetMaxThreads(out var max, out _);
+            ThreadPool.GetAvailableThreads(out var free, out _);
+            return max - free - (Thread.CurrentThread.IsThreadPoolThread ? 1 : 0);
+        }
+
         /// <summary>
         /// Waits until the main thread's queue has run and the thread pool (the app's tasks and timers' work) has been
-        /// quiet for a moment, at most SettleTimeout.
+        /// quiet for a moment, at most SettleTimeout. Pool threads the host held before the app started (a test
+        /// runner's) are not the app's work.
         /// </summary>
         private static void Settle()
         {
@@ -385,10 +399,7 @@ namespace AndroidDevice
             while (DateTime.UtcNow < deadline)
             {
                 OnMain(() => { });
-                ThreadPool.GetMaxThreads(out var max, out _);
-                ThreadPool.GetAvailableThreads(out var free, out _);
-                var busy = max - free - (Thread.CurrentThread.IsThreadPoolThread ? 1 : 0);
-                if (busy <= 0 && ThreadPool.PendingWorkItemCount == 0 && ThreadPool.CompletedWorkItemCount == completed) return;
+                if (BusyThreads() <= _hostBusy && ThreadPool.PendingWorkItemCount == 0 && ThreadPool.CompletedWorkItemCount == completed) return;
                 completed = ThreadPool.CompletedWorkItemCount;
                 Thread.Sleep(50);
             }

@@ -12,12 +12,12 @@ using Motoscan.Activities;
 namespace Motoscan
 {
     /// <summary>
-    /// The launcher: hosts MainFragment, shows the EULA until it is accepted, asks for the identification
+    /// The launcher: hosts MainFragment, shows the EULA until it is accepted, then asks for the identification
     /// when the lookup database enables it (at start and after the logout timer) and leads to the message
     /// center (navigation icon with the message count) and the about screen.
     /// </summary>
     [Activity(Label = "Cylario", MainLauncher = true, Exported = true)]
-    internal class MainActivity : AppCompatActivity
+    internal class MainActivity : AppCompatActivity, ISharedPreferencesOnSharedPreferenceChangeListener
     {
         private readonly MessageCenterBroadcastReceiver _messageCenterBroadcastReceiver = new MessageCenterBroadcastReceiver();
         private BadgeDrawerArrowDrawable _badge;
@@ -45,11 +45,30 @@ namespace Motoscan
 
             MotoscanApplication.MotoscanInstance.LogOut += OnLogOut;
 
-            if (!EulaDialog.HasAcceptedEula(this))
+            if (EulaDialog.HasAcceptedEula(this))
             {
+                OnEulaAccepted();
+            }
+            else
+            {
+                AndroidX.Preference.PreferenceManager.GetDefaultSharedPreferences(this).RegisterOnSharedPreferenceChangeListener(this);
                 EulaDialog.ShowEula(false, this);
             }
+        }
 
+        /// <summary>The EULA dialog stores its acceptance in the preferences; the identification comes after it.</summary>
+        public void OnSharedPreferenceChanged(ISharedPreferences sharedPreferences, string key)
+        {
+            if (key != "accepted_eula" || !EulaDialog.HasAcceptedEula(this))
+            {
+                return;
+            }
+            sharedPreferences.UnregisterOnSharedPreferenceChangeListener(this);
+            OnEulaAccepted();
+        }
+
+        private void OnEulaAccepted()
+        {
             if (MotoscanApplication.MotoscanInstance.LookupDatabase.GetSysSettings().EnableIdentificationScreen)
             {
                 ShowIdentificationScreen();
@@ -104,6 +123,7 @@ namespace Motoscan
         protected override void OnDestroy()
         {
             MotoscanApplication.MotoscanInstance.LogOut -= OnLogOut;
+            AndroidX.Preference.PreferenceManager.GetDefaultSharedPreferences(this).UnregisterOnSharedPreferenceChangeListener(this);
             base.OnDestroy();
         }
 

@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.Android's ISharedPreferences: one map per file, kept in Android's XML form under DataDirectory/shared_prefs.
+// Stand-in for Xamarin.Android's ISharedPreferences (and its change listener): one map per file, kept in Android's XML form under DataDirectory/shared_prefs.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using Android.App;
+using Android.OS;
 
 namespace Android.Content
 {
@@ -15,6 +16,13 @@ namespace Android.Content
         bool GetBoolean(string key, bool defValue);
         int GetInt(string key, int defValue);
         ISharedPreferencesEditor Edit();
+        void RegisterOnSharedPreferenceChangeListener(ISharedPreferencesOnSharedPreferenceChangeListener listener);
+        void UnregisterOnSharedPreferenceChangeListener(ISharedPreferencesOnSharedPreferenceChangeListener listener);
+    }
+
+    public interface ISharedPreferencesOnSharedPreferenceChangeListener
+    {
+        void OnSharedPreferenceChanged(ISharedPreferences sharedPreferences, string key);
     }
 
     public interface ISharedPreferencesEditor
@@ -31,6 +39,7 @@ namespace Android.Content
         private static readonly Dictionary<string, SharedPreferences> Open = new();
         private readonly string _file;
         private readonly Dictionary<string, object> _values = new();
+        private readonly List<ISharedPreferencesOnSharedPreferenceChangeListener> _listeners = new();
 
         /// <summary>The preferences of that name in the current data folder; one shared instance per file, as on Android.</summary>
         internal static SharedPreferences Get(string name)
@@ -71,6 +80,16 @@ namespace Android.Content
         public int GetInt(string key, int defValue) => Get(key, defValue);
         public ISharedPreferencesEditor Edit() => new Editor(this);
 
+        public void RegisterOnSharedPreferenceChangeListener(ISharedPreferencesOnSharedPreferenceChangeListener listener)
+        {
+            lock (_listeners) if (!_listeners.Contains(listener)) _listeners.Add(listener);
+        }
+
+        public void UnregisterOnSharedPreferenceChangeListener(ISharedPreferencesOnSharedPreferenceChangeListener listener)
+        {
+            lock (_listeners) _listeners.Remove(listener);
+        }
+
         private void Write(Dictionary<string, object> changes)
         {
             lock (_values)
@@ -89,6 +108,12 @@ namespace Android.Content
                 Directory.CreateDirectory(Path.GetDirectoryName(_file));
                 new XDocument(new XDeclaration("1.0", "utf-8", "yes"), map).Save(_file);
             }
+            // As on Android, the listeners hear of each changed key on the main thread.
+            ISharedPreferencesOnSharedPreferenceChangeListener[] listeners;
+            lock (_listeners) listeners = _listeners.ToArray();
+            foreach (var listener in listeners)
+                foreach (var key in changes.Keys)
+                    Looper.MainLooper.Run(() => listener.OnSharedPreferenceChanged(this, key));
         }
 
         /// <summary>Collects changes until Commit or Apply writes them (a null string removes the key).</summary>

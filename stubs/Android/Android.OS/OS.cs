@@ -22,6 +22,9 @@ namespace Android.OS
         public Java.Lang.Object Get(string key) => Get<Java.Lang.Object>(key, null);
     }
 
+    /// <summary>An object an intent can carry as an extra (e.g. a Uri).</summary>
+    public interface IParcelable { }
+
     public enum BuildVersionCodes { JellyBeanMr1 = 17, M = 23, Q = 29, UpsideDownCake = 34 }
 
     public static class Build
@@ -44,11 +47,12 @@ namespace Android.OS
 
     /// <summary>
     /// The main thread's message queue. Until a thread calls PrepareMainLooper, work meant for the main thread runs at
-    /// once on the calling thread; after it, work from other threads waits in the queue that Loop runs.
+    /// once on the calling thread; after it, work from other threads waits in the queue that Loop runs. Quit ends Loop
+    /// and leaves the looper as it was before PrepareMainLooper.
     /// </summary>
     public sealed class Looper : Java.Lang.Object
     {
-        private readonly BlockingCollection<Message> _queue = new();
+        private BlockingCollection<Message> _queue = new();
         private Thread _thread;
 
         public static Looper MainLooper { get; } = new Looper();
@@ -60,6 +64,8 @@ namespace Android.OS
         {
             foreach (var msg in MainLooper._queue.GetConsumingEnumerable())
                 msg.Target.DispatchMessage(msg);
+            MainLooper._thread = null;
+            MainLooper._queue = new();
         }
 
         public void Quit() => _queue.CompleteAdding();

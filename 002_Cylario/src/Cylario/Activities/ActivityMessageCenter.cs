@@ -116,6 +116,13 @@ namespace Cylario.Activities
                 var position = FindPosition(id);
                 if (position != null)
                    _adapter.ItemUpdated(position.Value);
+                else
+                {
+                    // a message added while the screen is open: the list is read again, newest first
+                    _messageCenterDtos.Clear();
+                    _messageCenterDtos.AddRange(new MessageCenter(this, Motoscan.MotoscanApplication.MotoscanInstance.MessageCenterRepository).GetMessages());
+                    _adapter.NotifyDataSetChanged();
+                }
             }
         }
 

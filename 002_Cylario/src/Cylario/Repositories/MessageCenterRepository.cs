@@ -132,7 +132,8 @@ namespace Cylario.Repositories
 
         public int AddMessage(MessageCenterMessageDto message)
         {
-                return  _db.Insert(message);
+                _db.Insert(message);
+                return message.Id;
 
         }
 

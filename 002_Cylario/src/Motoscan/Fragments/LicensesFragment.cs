@@ -96,6 +96,7 @@ namespace Motoscan.Fragments
                 }));
             }
             Android.App.AlertDialog dlg = builder.Create();
+            ThreadPool.QueueUserWorkItem(o => LoadLicenses());
 
             return dlg;
         }
