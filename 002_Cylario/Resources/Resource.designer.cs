@@ -62,6 +62,15 @@ public partial class Resource
         public const int toolbar_title = 0x7f040024;
         public const int txtTitle = 0x7f040025;
         public const int viewtoolbar = 0x7f040026;
+        public const int registration_field_container = 0x7f040027;
+        public const int registration_field_title = 0x7f040028;
+        public const int registration_field_value = 0x7f040029;
+        public const int registration_gallery = 0x7f04002a;
+        public const int registration_next = 0x7f04002b;
+        public const int registration_photo_count = 0x7f04002c;
+        public const int registration_previous = 0x7f04002d;
+        public const int registration_save = 0x7f04002e;
+        public const int registration_take_photo = 0x7f04002f;
     }
 
     public partial class Layout
@@ -78,6 +87,7 @@ public partial class Resource
         public const int message_center_item_layout = 0x7f050009;
         public const int motoscan_mainmenu = 0x7f05000a;
         public const int motoscan_mainmenu_item = 0x7f05000b;
+        public const int item_registration_field = 0x7f05000c;
     }
 
     public partial class Menu
@@ -109,5 +119,12 @@ public partial class Resource
         public const int motoscan_updatedialog_title = 0x7f08000d;
         public const int strAppName = 0x7f08000e;
         public const int title_messageCenter = 0x7f08000f;
+        public const int registration_gallery = 0x7f080010;
+        public const int registration_next = 0x7f080011;
+        public const int registration_no_matching_rule = 0x7f080012;
+        public const int registration_photo_limit = 0x7f080013;
+        public const int registration_previous = 0x7f080014;
+        public const int registration_save = 0x7f080015;
+        public const int registration_take_photo = 0x7f080016;
     }
 }

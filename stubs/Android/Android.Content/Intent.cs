@@ -38,6 +38,7 @@ namespace Android.Content
         public Intent PutExtra(string name, bool value) { Extras.Put(name, value); return this; }
         public Intent PutExtra(string name, int value) { Extras.Put(name, value); return this; }
         public Intent PutExtra(string name, int[] value) { Extras.Put(name, value); return this; }
+        public Intent PutExtra(string name, IParcelable value) { Extras.Put(name, value); return this; }
 
         public string GetStringExtra(string name) => Extras.GetString(name);
         public bool GetBooleanExtra(string name, bool defaultValue) => Extras.Get(name, defaultValue);

@@ -4,11 +4,12 @@ using System.Net.NetworkInformation;
 
 namespace Android.Net
 {
-    public class Uri : Java.Lang.Object
+    public class Uri : Java.Lang.Object, Android.OS.IParcelable
     {
         private readonly string _uri;
         private Uri(string uri) { _uri = uri; }
         public static Uri Parse(string uriString) => new Uri(uriString);
+        public static Uri FromFile(Java.IO.File file) => new Uri(new System.Uri(file.AbsolutePath).AbsoluteUri);
         public override string ToString() => _uri;
     }
 

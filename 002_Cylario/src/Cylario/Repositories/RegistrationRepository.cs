@@ -124,6 +124,46 @@ namespace Cylario.Repositories
             }
         }
 
+        /// <summary>
+        /// marks the collections as uploaded now
+        /// </summary>
+        public void MarkRegistrationCollectionsUploaded(List<RegistrationCollectionDto> collections)
+        {
+            lock (locker)
+            {
+                foreach (var collection in collections)
+                {
+                    collection.Uploaded = true;
+                    collection.UploadDateTime = DateTime.Now;
+                    _db.Update(collection);
+                }
+            }
+        }
+
+        /// <summary>
+        /// stores a registration collection with its registrations and their field values
+        /// </summary>
+        public void SaveRegistrationCollection(RegistrationCollectionDto collection)
+        {
+            lock (locker)
+            {
+                _db.RunInTransaction(() =>
+                {
+                    _db.Insert(collection);
+                    foreach (var registration in collection.Registrations)
+                    {
+                        registration.RegistrationCollectionId = collection.Id;
+                        _db.Insert(registration);
+                        foreach (var fieldValue in registration.FieldValues)
+                        {
+                            fieldValue.RegistrationId = registration.Id;
+                            _db.Insert(fieldValue);
+                        }
+                    }
+                });
+            }
+        }
+
         #endregion Public Methods
     }
 }

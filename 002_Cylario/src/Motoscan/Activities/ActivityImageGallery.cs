@@ -78,7 +78,7 @@ public class ActivityImageGallery : AppCompatActivity
             }
             else
             {
-                imagesName = imagesName + ',' + item.FileUri;
+                imagesName = imagesName + ',' + Path.GetFileName(item.FileUri);
             }
         }
         var data = new Intent();
