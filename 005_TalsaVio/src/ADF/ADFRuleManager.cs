@@ -101,6 +101,7 @@ namespace TalsaVio.ADF
             this.originalValue = value;
             this.cursorPosition = 0;
             this.runningBuffer = "";
+            dataModificationRules.Clear();
 
             foreach (var action in privateActions)
             {
