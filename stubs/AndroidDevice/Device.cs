@@ -51,11 +51,7 @@ namespace AndroidDevice
             _running?.Dispose();
             _running = this;
             StartMainThread();
-            Application.DataDirectory = Path.GetFullPath(dataDir);
-            // As on Android, the home and documents folders (SpecialFolder.UserProfile, MyDocuments) are the app's files dir.
-            var files = Directory.CreateDirectory(Path.Combine(Application.DataDirectory, "files")).FullName;
-            Environment.SetEnvironmentVariable("HOME", files);
-            Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", files);
+            Application.DataDirectory = dataDir;
             _staleRequests = ActivityStack.ExternalRequests.ToHashSet();
             _firstMessage = ActivityStack.Messages.Length;
             _hostBusy = BusyThreads();
