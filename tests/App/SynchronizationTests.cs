@@ -19,6 +19,10 @@ using TalsaVio.Settings.DataLayout;
 using TalsaVio.Settings.Gateway;
 using Xunit;
 
+/// <summary>The app tests share the stand-in's static state, and the app's uploader gives a server one second: they run alone.</summary>
+[CollectionDefinition("App", DisableParallelization = true)]
+public class AppCollection { }
+
 /// <summary>The app's synchronization against an FTP server on 127.0.0.1 that the demo configuration's gateway is pointed at.</summary>
 [Collection("App")]
 public class SynchronizationTests : IDisposable
@@ -41,6 +45,11 @@ public class SynchronizationTests : IDisposable
         services.AddFtpServer(b => b.UseDotNetFileSystem().EnableAnonymousAuthentication());
         _provider = services.BuildServiceProvider();
         _provider.GetRequiredService<IFtpServerHost>().StartAsync(CancellationToken.None).Wait();
+        // a first session warms the server up: the app's uploader gives it one second
+        var ftp = new Rebex.Net.Ftp();
+        ftp.Connect("127.0.0.1", port);
+        ftp.Login("anonymous", "guest@example.com");
+        ftp.Disconnect();
 
         // the app as it starts, identified as 1001 on the identification screen
         Application.DataDirectory = _data;
@@ -49,6 +58,8 @@ public class SynchronizationTests : IDisposable
         Gateway.Port = port;
         Gateway.User = "anonymous";
         Gateway.Password = "guest@example.com";
+        // a sync the earlier tests started ends before this one's (one runs at a time); with nothing to upload this one does no work
+        Assert.True(MotoscanApplication.MotoscanInstance.Service.DataSynchronization.ForceDataSynchronization(false, true).Wait(TimeSpan.FromSeconds(30)));
     }
 
     public void Dispose()
@@ -91,8 +102,8 @@ public class SynchronizationTests : IDisposable
     {
         var messages = MotoscanApplication.MotoscanInstance.MessageCenterRepository;
         var count = messages.GetTotalCount();
-        MotoscanApplication.MotoscanInstance.Service.DataSynchronization.ForceDataSynchronization(true, false);
-        Assert.True(SpinWait.SpinUntil(() => messages.GetTotalCount() > count, TimeSpan.FromSeconds(10)));
+        Assert.True(MotoscanApplication.MotoscanInstance.Service.DataSynchronization.ForceDataSynchronization(true, false).Wait(TimeSpan.FromSeconds(10)));
+        Assert.True(messages.GetTotalCount() > count);
         return messages.GetMessages(1).Single().Text;
     }
 

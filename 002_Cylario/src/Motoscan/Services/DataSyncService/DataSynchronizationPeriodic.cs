@@ -28,15 +28,16 @@ internal class DataSynchronizationPeriodic
         _timer = new Timer(_ => SynchronizeWhenDue(), null, TimeSpan.FromMinutes(1), TimeSpan.FromMinutes(1));
     }
 
-    public void ForceDataSynchronization()
+    public Task ForceDataSynchronization()
     {
-        ForceDataSynchronization(false, false);
+        return ForceDataSynchronization(false, false);
     }
 
-    public void ForceDataSynchronization(bool manualSync, bool uploadOnly)
+    /// <summary>Starts a synchronization in the background; the task ends with it.</summary>
+    public Task ForceDataSynchronization(bool manualSync, bool uploadOnly)
     {
         Logger.Info("Data synchronization forced");
-        Task.Run(() => Synchronize(manualSync, uploadOnly));
+        return Task.Run(() => Synchronize(manualSync, uploadOnly));
     }
 
     private void SynchronizeWhenDue()
