@@ -121,6 +121,16 @@ public class AdfTests
         Assert.Equal(new[] { "SendString", "SendNext" }, methods);
     }
 
+    [Theory]
+    [InlineData("AB-CD-EF", "CD-", ActionResult.NoValueReturned)]
+    [InlineData("AB/CD", "AB/CD", ActionResult.Failed)]
+    public void SendUpToCopiesFromTheCursorAndFailsWithoutItsString(string value, string expected, ActionResult state)
+    {
+        var result = Run(Rule(new MovePast("-"), new SendUpTo("-")), "]A0", value).Result;
+
+        Assert.Equal((expected, state), (result.ReturnData, result.ActionResult));
+    }
+
     public static TheoryData<IActionRule, IActionRule, string, string> Modifications => new()
     {
         { new RemoveAllSpaces(), new StopRemoveAllSpaces(), "A B C", "ABC" },

@@ -20,6 +20,7 @@ public class SettingsEncryptionTests
         Assert.Equal("Grüße 123", aes.DecryptString(withIv, "key", Iv));
         Assert.Equal("Grüße 123", aes.DecryptString(withDefaultIv, "key"));
         Assert.Equal("900150983CD24FB0D6963F7D28E17F72", MD5.HashString("abc"));
+        Assert.Equal("Grüße 123", aes.DecryptString(aes.EncryptString("Grüße 123", "Schlüssel-äöü-ß!"), "Schlüssel-äöü-ß!"));
 
         var file = Path.GetTempFileName();
         try

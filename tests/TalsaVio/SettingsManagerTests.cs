@@ -92,6 +92,19 @@ public class SettingsManagerTests
     }
 
     [Fact]
+    public void ADatabaseGatewaySetFirstKeepsItsPlaceWhenTheUploadGatewayFollows()
+    {
+        var manager = SettingsManagerFactory.GetSettingsManager(SettingsManager.DeviceOs.Android);
+        var database = new DropboxGatewaySetting();
+        var upload = new FTPGatewaySetting();
+        manager.DatabaseGatewaySetting = database;
+        Assert.Same(database, manager.DatabaseGatewaySetting);
+        manager.UploadGatewaySetting = upload;
+
+        Assert.Equal((upload, database), (manager.UploadGatewaySetting, manager.DatabaseGatewaySetting));
+    }
+
+    [Fact]
     public void FactoryGivesTheManagerOfEachDeviceOs()
     {
         Assert.Null(SettingsManagerFactory.GetSettingsManager(SettingsManager.DeviceOs.Ios));

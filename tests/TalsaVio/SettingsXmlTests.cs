@@ -65,6 +65,31 @@ public class SettingsXmlTests
     }
 
     [Fact]
+    public void NamesGuidsAndKeyedLayoutValuesAreReadBack()
+    {
+        var wmdc = RoundTrip(new WMDCGatewaySetting { Name = "dock", Description = "cradle" }, "");
+        var pick = RoundTrip(new PicklistMenuSetting
+        {
+            KeyFieldGuids = new() { "k1", "k2" }, QuantityFieldGuid = "q", ScanFieldGuids = new() { "s" }, DocumentTitle = "Order"
+        }, "");
+        var layout = RoundTrip(new TextDataLayoutSetting { AppendTextQualificationToText = true }, "000000");
+
+        Assert.Equal(("dock", "cradle"), (wmdc.Name, wmdc.Description));
+        Assert.Equal(("k1 k2", "q", "s", "Order"), (string.Join(" ", pick.KeyFieldGuids), pick.QuantityFieldGuid,
+            string.Join(" ", pick.ScanFieldGuids), pick.DocumentTitle));
+        Assert.True(layout.AppendTextQualificationToText);
+    }
+
+    static T RoundTrip<T>(T setting, string key) where T : new()
+    {
+        var document = new XmlDocument();
+        document.LoadXml(Write(setting, key));
+        dynamic read = new T();
+        read.ReadFromXml(document.DocumentElement.FirstChild, key);
+        return read;
+    }
+
+    [Fact]
     public void EncryptedGatewayValuesNeedTheirKey()
     {
         var ftp = new FTPGatewaySetting { Host = "127.0.0.1", User = "user", Password = "secret" };

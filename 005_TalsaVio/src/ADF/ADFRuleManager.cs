@@ -208,7 +208,7 @@ namespace TalsaVio.ADF
                     this.value = result.DataResult;
                     if (ActionExecuted != null)
                         ActionExecuted(this,
-                            new RuleManagerActionEventArgs(action.GetType().Name, aimCodeIdentifier, originalValue,
+                            new RuleManagerActionEventArgs(action1.GetType().Name, aimCodeIdentifier, originalValue,
                                                            result.DataResult, runningBuffer, result.Message,
                                                            result.ActionResult));
                 }

@@ -17,18 +17,18 @@ namespace TalsaVio.ADF
         {
             try
             {
-                var indexOf = currentValue.IndexOf(SendUpToString, StringComparison.Ordinal);
+                var indexOf = currentValue.IndexOf(SendUpToString, currentCursorPosition, StringComparison.Ordinal);
 
                 if (indexOf == -1)
                 {
-                    throw new ActionRuleException(string.Format("The string \"{0}\" could not be found in the whole data item.", SendUpToString));
+                    throw new ActionRuleException(string.Format("The string \"{0}\" could not be found in the data item from the cursor on.", SendUpToString));
                 }
 
-                return new DataCopyResult(currentValue.Substring(0, indexOf + SendUpToString.Length), string.Format("The string \"{0}\" was sent to the copy list.", SendUpToString), ActionResult.Success);
+                return new DataCopyResult(currentValue.Substring(currentCursorPosition, indexOf - currentCursorPosition + SendUpToString.Length), string.Format("The string \"{0}\" was sent to the copy list.", SendUpToString), ActionResult.Success);
             }
             catch (Exception)
             {
-                return new DataCopyResult("", string.Format("The string \"{0}\" could not be sent to the copy list, since the whole data item did not have the string.", SendUpToString), ActionResult.Success);
+                return new DataCopyResult("", string.Format("The string \"{0}\" could not be sent to the copy list, since the data item did not have the string from the cursor on.", SendUpToString), ActionResult.Failed);
             }
         }
     }

@@ -75,6 +75,9 @@ namespace TalsaVio.Settings
             }
             set
             {
+                // with no gateway yet it serves for the upload too, until an upload gateway takes index 0
+                if (_gatewaySettings.Count == 0)
+                    _gatewaySettings.Add(value);
                 if (_gatewaySettings.Count == 1)
                     _gatewaySettings.Add(value);
                 else _gatewaySettings[1] = value;
@@ -243,7 +246,7 @@ namespace TalsaVio.Settings
                     File.Delete(settingsAsXml);
                 }
                 // Now create the file, which will wipe out any existing content inside if it alreay exists.
-                var writer = File.CreateText(settingsAsXml);
+                using var writer = File.CreateText(settingsAsXml);
 
                 // Write content.
                 if (key == "")

@@ -98,7 +98,7 @@ namespace TalsaVio.XML
 		/// </summary>
 		public static bool ReadAttribute(XmlNode node, string attribute, bool defaultValue, string encryptionkey)
 		{
-			return Convert.ToBoolean(ReadAttribute(node, attribute, Convert.ToString(defaultValue), encryptionkey));
+			return bool.TryParse(ReadAttribute(node, attribute, Convert.ToString(defaultValue), encryptionkey), out var value) ? value : defaultValue;
 		}
 
 		/// <summary>
@@ -139,7 +139,7 @@ namespace TalsaVio.XML
 			}
 			catch (Exception)
 			{
-				return false;
+				return defaultValue;
 			}
 		}
 

@@ -113,7 +113,7 @@ namespace TalsaVio.XML
 			}
 			catch (Exception)
 			{
-				return false;
+				return defaultValue;
 			}
 		}
 

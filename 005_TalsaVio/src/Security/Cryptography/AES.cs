@@ -26,7 +26,7 @@ namespace TalsaVio.Security.Cryptography
 
             var pwdString = password;
             pwdString = pwdString.PadLeft(16, '0'); //Just in case key isnt 16 bytes
-            byte[] pwdBytes = Encoding.UTF8.GetBytes(pwdString.Substring(0, 16));
+            byte[] pwdBytes = Encoding.UTF8.GetBytes(pwdString)[..16];
             
             //'IV as byte array 
             byte[] ivBytes = Encoding.UTF8.GetBytes(iv.Substring(0, 16));
@@ -57,7 +57,7 @@ namespace TalsaVio.Security.Cryptography
             var pwdString = password;
             pwdString = pwdString.PadLeft(16, '0'); //Just in case key isnt 16 bytes
             
-            byte[] pwdBytes = Encoding.UTF8.GetBytes(pwdString.Substring(0, 16));
+            byte[] pwdBytes = Encoding.UTF8.GetBytes(pwdString)[..16];
 
             //'IV as byte array 
             byte[] keyIvBytes = Encoding.UTF8.GetBytes(iv.Substring(0, 16));
@@ -127,12 +127,14 @@ namespace TalsaVio.Security.Cryptography
             
             var encryptedFile = EncryptString (decryptedFile, key, iv);
             
-            if (File.Exists(filePath))
-                File.Delete(filePath);
-            
-            var writer = new StreamWriter(new FileStream(filePath, FileMode.CreateNew), Encoding.UTF8);
+            // written beside the file first, so a failed write leaves the original in place
+            var writer = new StreamWriter(new FileStream(filePath + ".tmp", FileMode.Create), Encoding.UTF8);
             writer.Write(encryptedFile);
             writer.Close();
+
+            if (File.Exists(filePath))
+                File.Delete(filePath);
+            File.Move(filePath + ".tmp", filePath);
         }
 
         /// <summary>

@@ -14,7 +14,7 @@ namespace TalsaVio.Settings.DataLayout
 
         #region Properties
 
-        private readonly string className;
+        private readonly string className = typeof(JsonDataLayoutSetting).Name;
         /// <summary>
         /// Gets the stored class name.
         /// </summary>

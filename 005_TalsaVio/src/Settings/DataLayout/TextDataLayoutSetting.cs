@@ -49,11 +49,11 @@ namespace TalsaVio.Settings.DataLayout
 
 		public void ReadFromXml(XmlNode node, string key = "")
 		{
+			key = "";
+
 			Type = VelvimexXmlEncryptedReader.ReadAttribute(node, "type", "Text", key);
 
 				AppendTextQualificationToText = VelvimexXmlEncryptedReader.ReadElement(node, "appendTextQualificationToText", false, key);
-
-			key = "";
 
 			var columns = node.SelectNodes("columns/column");
 

@@ -149,6 +149,8 @@ namespace TalsaVio.Settings.Gateway
             writer.WriteAttributeString("Type", "WMDCGatewaySetting");
             writer.WriteAttributeString("deviceos", "wmdesktop");
 
+            enc_writer.WriteElement("Name", Name, key);
+            enc_writer.WriteElement("Description", Description, key);
             enc_writer.WriteElement("FileRootDirectory", FileRootDirectory, key);   
             enc_writer.WriteElement("AppendToExistingFile", AppendToExisitingFile, key);
             enc_writer.WriteElement("AppendFixedFileName", AppendFixedFileName, key);
@@ -176,6 +178,9 @@ namespace TalsaVio.Settings.Gateway
         public void ReadFromXml(XmlNode node, string key)
         {
             key = "";
+
+            Name = VelvimexXmlEncryptedReader.ReadElement(node, "Name", "", key);
+            Description = VelvimexXmlEncryptedReader.ReadElement(node, "Description", "", key);
             
             AppendToExisitingFile = VelvimexXmlEncryptedReader.ReadElement(node, "AppendToExistingFile", true, key);
 

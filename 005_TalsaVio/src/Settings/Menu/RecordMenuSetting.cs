@@ -109,6 +109,7 @@ namespace TalsaVio.Settings.Menu
 
             VelvimexXmlEncryptedWriter encryptor = new VelvimexXmlEncryptedWriter(writer);
             encryptor.WriteElementString("DialogTitle", DialogTitle, key);
+            encryptor.WriteElementString("Identifier", Identifier, key);
             encryptor.WriteElementString("MenuTitle", MenuTitle, key);
             encryptor.WriteElementString("MenuGuid", MenuGuid, key);
             encryptor.WriteElementString("Show", Show.ToString(), key);
@@ -126,6 +127,7 @@ namespace TalsaVio.Settings.Menu
             key = "";
 
             dialogTitle = VelvimexXmlEncryptedReader.ReadElement(node, "DialogTitle", "", key);
+            identifier = VelvimexXmlEncryptedReader.ReadElement(node, "Identifier", "", key);
             displayText = VelvimexXmlEncryptedReader.ReadElement(node, "MenuTitle", "", key);
             menuGuid = VelvimexXmlEncryptedReader.ReadElement(node, "MenuGuid", Guid.NewGuid().ToString(), key);
             show = VelvimexXmlEncryptedReader.ReadElement(node, "Show", true, key);

@@ -546,6 +546,17 @@ namespace TalsaVio.Settings.Menu
             wr.WriteElementString("Identifier", Identifier, key);
             wr.WriteElementString("MenuTitle", MenuTitle, key);
             wr.WriteElementString("Show", Show.ToString(), key);
+            wr.WriteElementString("QuantityFieldGuid", QuantityFieldGuid, key);
+            wr.WriteElementString("DocumentTitle", DocumentTitle, key);
+
+            writer.WriteStartElement("KeyFieldGuids");
+            foreach (var guid in KeyFieldGuids ?? new List<string>())
+                writer.WriteElementString("Guid", guid);
+            writer.WriteEndElement();
+            writer.WriteStartElement("ScanFieldGuids");
+            foreach (var guid in ScanFieldGuids ?? new List<string>())
+                writer.WriteElementString("Guid", guid);
+            writer.WriteEndElement();
 
             writer.WriteStartElement("Fields");
             foreach (var fld in FieldSettings)
@@ -594,6 +605,18 @@ namespace TalsaVio.Settings.Menu
             Show = VelvimexXmlEncryptedReader.ReadElement(node, "Show", false, key);
 
             MenuGuid = VelvimexXmlEncryptedReader.ReadElement(node, "MenuGuid", Guid.NewGuid().ToString(), key);
+
+            QuantityFieldGuid = VelvimexXmlEncryptedReader.ReadElement(node, "QuantityFieldGuid", "", key);
+
+            DocumentTitle = VelvimexXmlEncryptedReader.ReadElement(node, "DocumentTitle", "", key);
+
+            KeyFieldGuids = new List<string>();
+            foreach (XmlNode guidNode in node.SelectNodes("KeyFieldGuids/Guid"))
+                KeyFieldGuids.Add(guidNode.InnerText);
+
+            ScanFieldGuids = new List<string>();
+            foreach (XmlNode guidNode in node.SelectNodes("ScanFieldGuids/Guid"))
+                ScanFieldGuids.Add(guidNode.InnerText);
 
             foreach (XmlNode layoutNode in node.SelectNodes("Layout"))
             {

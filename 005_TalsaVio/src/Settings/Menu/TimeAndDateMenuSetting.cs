@@ -88,6 +88,7 @@ namespace TalsaVio.Settings.Menu
             writer.WriteAttributeString("xsi", "type", Constants.XmlSchemaInstance,
                 Constants.XmlTimeAndDate);
             xmlEncrypt.WriteElementString(Constants.Xml_DiaTitle, DialogTitle, key);
+            xmlEncrypt.WriteElementString("Identifier", Identifier, key);
             xmlEncrypt.WriteElementString(Constants.AdfTtl, MenuTitle, key);
             xmlEncrypt.WriteElementString(Constants.XmlMenuGuid, MenuGuid, key);
             xmlEncrypt.WriteElementString(Constants.Xml_MenuShow,Show.ToString(),key);
@@ -103,6 +104,7 @@ namespace TalsaVio.Settings.Menu
             key = "";
 
             DialogTitle = VelvimexXmlEncryptedReader.ReadElement(node, Constants.Xml_DiaTitle, "", key);
+            Identifier = VelvimexXmlEncryptedReader.ReadElement(node, "Identifier", "", key);
             MenuTitle = VelvimexXmlEncryptedReader.ReadElement(node, Constants.AdfTtl, "", key);
             MenuGuid = VelvimexXmlEncryptedReader.ReadElement(node, Constants.XmlMenuGuid, Guid.NewGuid().ToString(), key);
             Show = VelvimexXmlEncryptedReader.ReadElement(node, Constants.Xml_MenuShow, false, key);
