@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using Android.App;
 using AndroidX.Preference;
@@ -24,6 +25,7 @@ public class PreferencesTests
     static void OnCleanDevice(Action<string> test)
     {
         var dataDirectory = Application.DataDirectory;
+        var culture = CultureInfo.CurrentCulture;
         var folder = Path.Combine(Path.GetTempPath(), "cylario-prefs-" + Guid.NewGuid().ToString("N"));
         try
         {
@@ -32,6 +34,7 @@ public class PreferencesTests
         finally
         {
             Application.DataDirectory = dataDirectory;
+            CultureInfo.CurrentCulture = culture;
             foreach (var f in new[] { folder, folder + "-restarted" })
                 if (Directory.Exists(f)) Directory.Delete(f, true);
         }
@@ -45,6 +48,7 @@ public class PreferencesTests
             var expiry = new DateTime(2031, 2, 3, 4, 5, 6, 789);
             var lastSync = new DateTime(2030, 12, 24, 18, 30, 0);
             Application.DataDirectory = folder;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
             var (account, configuration, logging, rfid, service) = Start();
             account.User = "anna";
             account.LoggedIn = true;
@@ -66,6 +70,7 @@ public class PreferencesTests
             // is read again under a new path by a new set of preference classes
             Directory.Move(folder, folder + "-restarted");
             Application.DataDirectory = folder + "-restarted";
+            CultureInfo.CurrentCulture = new CultureInfo("en-US"); // and the device's language changed
             (account, configuration, logging, rfid, service) = Start();
 
             Assert.Equal(("anna", true, AccountType.Trial, expiry), (account.User, account.LoggedIn, account.CylarioAccountType, account.CylarioTrialExpireDateTime));

@@ -72,10 +72,13 @@ public class ScannerReceiverTests
         context.SendBroadcast(Honeywell("4711", "]E0"));
         context.SendBroadcast(Pritatro("SN42", "LABEL-TYPE-CODE128"));
         context.SendBroadcast(Cipherlab("LOC-7", "Code 39"));
+        // a Datalogic scanner that sends no barcode type
+        context.SendBroadcast(Datalogic("D1", null));
 
         Assert.Equal(new[]
         {
             "Datalogic ABC123 ABC123 ", "Honeywell 4711 4711 ]E0", "Pritatro SN42 SN42 ", "Cipherlab LOC-7 LOC-7 ",
+            "Datalogic D1 D1 ",
         }, scanners.Scans);
     }
 

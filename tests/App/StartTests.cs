@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
+using System.Threading.Tasks;
 using Android.App;
 using Android.Text;
 using Android.Text.Style;
@@ -101,7 +102,7 @@ public class StartTests : IDisposable
     }
 
     [Fact]
-    public void UnsynchronizedDataBlocksAnotherIdentification()
+    public async Task UnsynchronizedDataBlocksAnotherIdentification()
     {
         _device.Start(_data);
         _device.Run("button positive");
@@ -109,7 +110,12 @@ public class StartTests : IDisposable
         MotoscanApplication.MotoscanInstance.MotoscanRepository.SaveRegistrationCollection(new RegistrationCollectionDto { MenuGuid = menu, Finished = true });
         ((FTPGatewaySetting)MotoscanApplication.MotoscanInstance.SettingManager.UploadGatewaySetting).Port = 1; // no FTP server there
         _device.Run("type appCompatEditText1 1001");
-        var screen = _device.Run("tap btnOk");
+        var tap = Task.Run(() => _device.Run("tap btnOk"));
+        Thread.Sleep(500); // the tap waits for the upload
+        using var answered = new ManualResetEventSlim();
+        new Android.OS.Handler(Android.OS.Looper.MainLooper).Post(answered.Set);
+        Assert.True(answered.Wait(1000)); // meanwhile the screen keeps answering
+        var screen = await tap;
         Assert.Contains("activity: ActivityIdentificationScreen", screen);
         Assert.Contains("textView4: \"You have unsynchronized data. Please try again.\"", screen);
         Assert.Equal("", SessionIdentification);
@@ -137,6 +143,8 @@ public class StartTests : IDisposable
         screen = _device.Screen();
         Assert.Contains("idRecycerView: list of 3", screen);
         Assert.InRange(screen.IndexOf("text_view_header: \"Download\""), 0, screen.IndexOf("text_view_header: \"Sync\""));
+        center.AddMessage("", "no title", MessageLevel.Information);
+        Assert.Contains("idRecycerView: list of 4", _device.Screen());
     }
 
     [Fact]

@@ -122,6 +122,9 @@ public class SynchronizationTests : IDisposable
         Assert.Empty(Repository.GetAllRegistrationCollectionFinishedAndNotUploaded());
         Assert.NotNull(MotoscanApplication.MotoscanInstance.LookupDatabase.GetIdentification("2002"));
         Assert.Equal("Data synchronization done.", outcome);
+        // a replacement that is not there keeps the database in place
+        MotoscanApplication.MotoscanInstance.LookupDatabase.ReplaceDatabase(Path.Combine(_data, "missing.sqlite"));
+        Assert.NotNull(MotoscanApplication.MotoscanInstance.LookupDatabase.GetIdentification("2002"));
     }
 
     [Fact]

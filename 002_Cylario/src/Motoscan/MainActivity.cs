@@ -47,7 +47,9 @@ namespace Motoscan
 
             if (EulaDialog.HasAcceptedEula(this))
             {
-                OnEulaAccepted();
+                // a recreated activity (saved state) keeps the identification it had
+                if (savedInstanceState == null)
+                    OnEulaAccepted();
             }
             else
             {

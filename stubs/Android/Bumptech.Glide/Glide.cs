@@ -13,6 +13,9 @@ namespace Bumptech.Glide
     public class RequestManager : Java.Lang.Object
     {
         public RequestBuilder Load(Java.IO.File file) => new RequestBuilder(file.AbsolutePath);
+
+        /// <summary>Ends the view's load (loads finish at once here, so none is pending) and leaves the view empty.</summary>
+        public void Clear(ImageView view) => view.SetImageBitmap(null);
     }
 
     public class RequestBuilder : Java.Lang.Object

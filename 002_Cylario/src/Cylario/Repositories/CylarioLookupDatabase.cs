@@ -131,7 +131,7 @@ namespace Cylario.Repositories
             }
             catch (Exception)
             {
-
+                throw;
             }
             finally
             {
@@ -166,8 +166,8 @@ namespace Cylario.Repositories
                 _db?.Close();
                 _db = null;
 
-                //delete database if exists
-                if (File.Exists(_dbPath))
+                //delete database if exists and a new one is there to take its place
+                if (File.Exists(_dbPath) && File.Exists(srcDbPath))
                 {
                     File.Delete(_dbPath);
                 }

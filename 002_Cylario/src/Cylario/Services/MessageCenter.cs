@@ -34,9 +34,10 @@ namespace Cylario.Services
                 eventText += ".";
             }
 
-            eventTitle = eventTitle.Remove(1).ToUpper() + eventTitle.Substring(1);
+            if (eventTitle.Length > 0)
+                eventTitle = eventTitle.Remove(1).ToUpper() + eventTitle.Substring(1);
 
-            _repository.CleanupLogMessages(MessagesToShowCount);
+            _repository.CleanupLogMessages(MessagesToPersist);
             var messageId= _repository.AddMessage(new MessageCenterMessageDto(eventTitle, eventText, level,false));
             MessageCenterBroadcastReceiver.SendMessageAdded(_context, new List<int>() { messageId });
             

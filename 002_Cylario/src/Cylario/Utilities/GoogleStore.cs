@@ -36,14 +36,16 @@ namespace Cylario.Utilities
             try
             {
                 intent = new Intent(Intent.ActionView, Android.Net.Uri.Parse("market://details?id=" + appPackageName));
+                intent.AddFlags(ActivityFlags.NewTask);
+                activity.StartActivity(intent);
             }
             catch (Exception)
             {
+                // no store app takes the market link: the store's web page instead
                 intent = new Intent(Intent.ActionView, Android.Net.Uri.Parse("http://play.google.com/store/apps/details?id=" + appPackageName));
+                intent.AddFlags(ActivityFlags.NewTask);
+                activity.StartActivity(intent);
             }
-
-            intent.AddFlags(ActivityFlags.NewTask);
-            activity.StartActivity(intent);
         }
     }
 

@@ -10,8 +10,8 @@ namespace Cylario.Utilities
             string firstChunck="", lastChunck="";
             if (indexOfFirstInstanceOfDot != -1)
             {
-                firstChunck = source.Substring (0, indexOfFirstInstanceOfDot);
-                lastChunck = source.Substring (indexOfFirstInstanceOfDot, source.Length - indexOfFirstInstanceOfDot);
+                firstChunck = source.Substring (0, indexOfFirstInstanceOfDot + remove.Length);
+                lastChunck = source.Substring (indexOfFirstInstanceOfDot + remove.Length);
                 return firstChunck + lastChunck.Replace (remove, "");
             }
             return firstChunck + lastChunck;

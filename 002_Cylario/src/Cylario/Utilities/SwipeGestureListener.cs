@@ -7,9 +7,9 @@ namespace Cylario.Utilities
 {
     class SwipeGestureListener : GestureDetector.SimpleOnGestureListener
     {
-        private static int _swipeMinDistance = 120;
-        private static int _swipeMaxOffPath = 100;
-        private static int _swipeThresholdVelocity = 200;
+        private int _swipeMinDistance = 120;
+        private int _swipeMaxOffPath = 100;
+        private int _swipeThresholdVelocity = 200;
        
         public SwipeGestureListener(int minDistance,int maxOffPath,int thresHoldVelocity)
         {

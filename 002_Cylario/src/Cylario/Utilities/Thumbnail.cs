@@ -8,7 +8,7 @@ namespace Cylario.Utilities
         public static byte[] ResizeImageAndroid(byte[] imageData, float width, float height, int quality)
         {
             // Load the bitmap 
-            Bitmap originalImage = BitmapFactory.DecodeByteArray(imageData, 0, imageData.Length);
+            using Bitmap originalImage = BitmapFactory.DecodeByteArray(imageData, 0, imageData.Length);
 
             float newHeight,newWidth;
             float originalWidth = originalImage.Width;
@@ -26,7 +26,7 @@ namespace Cylario.Utilities
             newHeight = originalHeight * scaleFactor;
             newWidth = originalWidth * scaleFactor;
 
-            Bitmap resizedImage = Bitmap.CreateScaledBitmap(originalImage, (int)newWidth, (int)newHeight, false);
+            using Bitmap resizedImage = Bitmap.CreateScaledBitmap(originalImage, (int)newWidth, (int)newHeight, false);
             using (MemoryStream ms = new MemoryStream())
             {
                 resizedImage.Compress(Bitmap.CompressFormat.Jpeg, quality, ms);

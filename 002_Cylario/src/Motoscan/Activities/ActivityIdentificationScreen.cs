@@ -13,6 +13,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using static Android.Views.View;
 using Uri = System.Uri;
 using Android.App;
@@ -75,7 +76,7 @@ public class ActivityIdentificationScreen : AppCompatActivity
         TurnOnScanner();
     }
 
-    private void OpenMainActivity()
+    private async void OpenMainActivity()
     {
         if (_btn.Visibility == ViewStates.Gone)
         {
@@ -95,15 +96,18 @@ public class ActivityIdentificationScreen : AppCompatActivity
 
             if (unsynchronizedData)
             {
-                MotoscanApplication.MotoscanInstance.Service.DataSynchronization.ForceDataSynchronization();
+                _ = MotoscanApplication.MotoscanInstance.Service.DataSynchronization.ForceDataSynchronization();
 
-                //Wait for the upload to finish
-                Thread.Sleep(2000);
-
-                while (MotoscanApplication.MotoscanInstance.Service.IsUploadingData)
+                //Wait for the upload to finish, off the main thread so the screen keeps answering
+                await Task.Run(() =>
                 {
-                    Thread.Sleep(10);
-                }
+                    Thread.Sleep(2000);
+
+                    while (MotoscanApplication.MotoscanInstance.Service.IsUploadingData)
+                    {
+                        Thread.Sleep(10);
+                    }
+                });
 
                 unsynchronizedData = MotoscanApplication.MotoscanInstance.MotoscanRepository.GetAllRegistrationCollectionFinishedAndNotUploaded().Count > 0;
             }

@@ -51,6 +51,7 @@ namespace Motoscan.Adapters
             var item = _menuSettings[position];
 
             vh.Title.Text = item.MenuTitle;
+            Glide.With(vh.ItemView.Context).Clear(vh.Icon);
             vh.Icon.SetImageResource(0);
 
             if (item.MenuGraphicSetting is MenuGraphicAndroidSetting graphic && !string.IsNullOrEmpty(graphic.MenuXhdpi))

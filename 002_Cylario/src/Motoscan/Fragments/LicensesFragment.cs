@@ -103,7 +103,7 @@ namespace Motoscan.Fragments
 
         private void LoadLicenses()
         {
-            System.IO.Stream input = Activity.Resources.OpenRawResource(Resource.Raw.licences);
+            System.IO.Stream input = Android.App.Application.Context.Resources.OpenRawResource(Resource.Raw.licences);
             BufferedReader reader = new BufferedReader(new InputStreamReader(input));
             StringBuilder sb = new StringBuilder();
             try

@@ -56,12 +56,12 @@ namespace Motoscan.Preferences
                 {
                     return null;
                 }
-                return Convert.ToDateTime(lastUploaded);
+                return Convert.ToDateTime(lastUploaded, System.Globalization.CultureInfo.InvariantCulture);
 
             }
             set
             {
-                _sharedPreferencesEditor.PutString(PREFERENCE_LAST_SYNC_DATE_TIME_KEY, Convert.ToString(value));
+                _sharedPreferencesEditor.PutString(PREFERENCE_LAST_SYNC_DATE_TIME_KEY, Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture));
                 _sharedPreferencesEditor.Commit();
             }
         }

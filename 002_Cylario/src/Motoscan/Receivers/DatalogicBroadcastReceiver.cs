@@ -33,7 +33,7 @@ internal class DatalogicBroadcastReceiver : BroadcastReceiver
 
             var rawData = data;
 
-            var labelType = i.GetStringExtra(LABEL_TYPE_TAG);
+            var labelType = i.GetStringExtra(LABEL_TYPE_TAG) ?? "";
 
             var AimCodeIdentifier = "";
 

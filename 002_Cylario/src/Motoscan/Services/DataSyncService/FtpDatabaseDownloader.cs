@@ -181,6 +181,8 @@ internal class FtpDatabaseDownloader : IRegistrationDatabaseDownloaderService
                         Logger.Error("Error downloading database");
                         if (storedFile.Exists())
                             storedFile.Delete();
+                        throw new CylarioServiceFileDownloadException(targetDirectory + "MotoScanDB.sqlite",
+                            "Could not download database");
                     }
                     else
                     {
