@@ -17,5 +17,9 @@ public class Gs1Tests
         Assert.Equal(new[] { "A", "B" }, custom);
 
         Assert.Single(new Gs1DataExtractor().Split("0101234567890128" + "ZZ123"));
+
+        // a separator after a fixed-length field or before the first one
+        Assert.Equal(new[] { "01234567890128", "251231" },
+            new Gs1DataExtractor().Split("\u001d0101234567890128\u001d17251231").Select(p => p.DataField));
     }
 }

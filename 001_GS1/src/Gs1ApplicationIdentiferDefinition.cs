@@ -47,8 +47,8 @@ namespace GS1
             var fieldText = formatNumericPart.Substring(0, formatNumericPart.IndexOf("+")).Replace("n", "");
             ApplicationIdentifierLength = System.Convert.ToInt32(fieldText);
 
-            formatNumericPart = formatNumericPart.Replace("n", "");
             formatNumericPart = formatNumericPart.Replace("an", "");
+            formatNumericPart = formatNumericPart.Replace("n", "");
             formatNumericPart = formatNumericPart.Replace("x", "");
             formatNumericPart = formatNumericPart.Replace("..", "");
             formatNumericPart = formatNumericPart.Replace("y", "");

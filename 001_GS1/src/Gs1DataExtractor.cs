@@ -152,7 +152,9 @@ namespace GS1
 
             while (barcode.Length > 0)
             {
-                var aiIdentifier = _definitions.Find(x => barcode.StartsWith(x.StrippedApplicationIdentifier));
+                // a separator before a field (after a fixed-length one, or leading) only ends what came before
+                barcode = barcode.TrimStart(_splitter);
+                var aiIdentifier = _definitions.Find(x => barcode.StartsWith(x.StrippedApplicationIdentifier, System.StringComparison.Ordinal));
 
                 if (aiIdentifier != null)
                 {
