@@ -136,7 +136,7 @@ namespace Motoscan.Infrastructure.Services
 
         private static string MakeDoubleBackslashEscape(string text)
         {
-            return text.Replace("\\r", "\r")
+            return (text ?? "").Replace("\\r", "\r")
                 .Replace("\\t", "\t")
                 .Replace("\\n", "\n");
         }
