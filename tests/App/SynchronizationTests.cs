@@ -37,6 +37,10 @@ public class SynchronizationTests : IDisposable
 
     public SynchronizationTests()
     {
+        // the app's sync waits on pool threads for its FTP calls and gives the server one second: a pool that
+        // grows a thread at a time on a small machine can miss that
+        ThreadPool.GetMinThreads(out var workers, out var ports);
+        ThreadPool.SetMinThreads(Math.Max(workers, 16), ports);
         _server = Directory.CreateDirectory(Path.Combine(_ftp, "cylario")).FullName;
         int port = FreePort();
         var services = new ServiceCollection();
