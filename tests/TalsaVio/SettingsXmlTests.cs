@@ -55,13 +55,7 @@ public class SettingsXmlTests
     [MemberData(nameof(Settings))]
     public void WrittenSettingIsReadBackEqual(object setting, string key)
     {
-        var xml = Write(setting, key);
-        var document = new XmlDocument();
-        document.LoadXml(xml);
-        dynamic read = Activator.CreateInstance(setting.GetType());
-        read.ReadFromXml(document.DocumentElement.FirstChild, key);
-
-        Assert.Equal(xml, Write(read, key));
+        Assert.Equal(Write(setting, key), Write(RoundTrip(setting, key), key));
     }
 
     [Fact]
@@ -80,11 +74,12 @@ public class SettingsXmlTests
         Assert.True(layout.AppendTextQualificationToText);
     }
 
-    static T RoundTrip<T>(T setting, string key) where T : new()
+    /// <summary>A new setting of the same class, read from what the given one writes.</summary>
+    static T RoundTrip<T>(T setting, string key)
     {
         var document = new XmlDocument();
         document.LoadXml(Write(setting, key));
-        dynamic read = new T();
+        dynamic read = Activator.CreateInstance(setting.GetType());
         read.ReadFromXml(document.DocumentElement.FirstChild, key);
         return read;
     }
