@@ -16,18 +16,18 @@ public class ScannerReceiverTests
         public readonly List<string> Scans = new();
         public readonly DatalogicBroadcastReceiver Datalogic = new();
         public readonly HonyeWellBroadcastReceiver Honeywell = new();
-        public readonly PritatroScannerBroadcastReceiver Pritatro = new();
+        public readonly MotorolaScannerBroadcastReceiver Motorola = new();
         public readonly CipherlabScannerBroadcastReceiver Cipherlab = new();
 
         public Scanners()
         {
             Datalogic.ScanDataReceived += (s, e) => Add("Datalogic", e);
             Honeywell.ScanDataReceived += (s, e) => Add("Honeywell", e);
-            Pritatro.ScanDataReceived += (s, e) => Add("Pritatro", e);
+            Motorola.ScanDataReceived += (s, e) => Add("Motorola", e);
             Cipherlab.ScanDataReceived += (s, e) => Add("Cipherlab", e);
             Register(Datalogic, DatalogicBroadcastReceiver.IntentAction, DatalogicBroadcastReceiver.IntentCategory);
             Register(Honeywell, HonyeWellBroadcastReceiver.IntentAction, null);
-            Register(Pritatro, PritatroScannerBroadcastReceiver.IntentAction, PritatroScannerBroadcastReceiver.IntentCategory);
+            Register(Motorola, MotorolaScannerBroadcastReceiver.IntentAction, MotorolaScannerBroadcastReceiver.IntentCategory);
             Register(Cipherlab, CipherlabScannerBroadcastReceiver.IntentAction, CipherlabScannerBroadcastReceiver.IntentCategory);
         }
 
@@ -42,7 +42,7 @@ public class ScannerReceiverTests
 
         public void Dispose()
         {
-            foreach (BroadcastReceiver r in new BroadcastReceiver[] { Datalogic, Honeywell, Pritatro, Cipherlab })
+            foreach (BroadcastReceiver r in new BroadcastReceiver[] { Datalogic, Honeywell, Motorola, Cipherlab })
                 Application.Context.UnregisterReceiver(r);
         }
     }
@@ -55,9 +55,9 @@ public class ScannerReceiverTests
     static Intent Honeywell(string data, string aim, int version = 1) => new Intent(HonyeWellBroadcastReceiver.IntentAction)
         .PutExtra("version", version).PutExtra("data", data).PutExtra("aimId", aim);
 
-    static Intent Pritatro(string data, string labelType) => new Intent(PritatroScannerBroadcastReceiver.IntentAction)
-        .PutExtra("com.pritatrosolutions.emdk.datawedge.data_string", data)
-        .PutExtra("com.pritatrosolutions.emdk.datawedge.label_type", labelType);
+    static Intent Motorola(string data, string labelType) => new Intent(MotorolaScannerBroadcastReceiver.IntentAction)
+        .PutExtra("com.motorolasolutions.emdk.datawedge.data_string", data)
+        .PutExtra("com.motorolasolutions.emdk.datawedge.label_type", labelType);
 
     static Intent Cipherlab(string data, string codeType) => new Intent(CipherlabScannerBroadcastReceiver.IntentAction)
         .PutExtra("Decoder_Data", data).PutExtra("Decoder_CodeType_String", codeType);
@@ -70,14 +70,14 @@ public class ScannerReceiverTests
 
         context.SendBroadcast(Datalogic("ABC123\r\n", "CODE128"));
         context.SendBroadcast(Honeywell("4711", "]E0"));
-        context.SendBroadcast(Pritatro("SN42", "LABEL-TYPE-CODE128"));
+        context.SendBroadcast(Motorola("SN42", "LABEL-TYPE-CODE128"));
         context.SendBroadcast(Cipherlab("LOC-7", "Code 39"));
         // a Datalogic scanner that sends no barcode type
         context.SendBroadcast(Datalogic("D1", null));
 
         Assert.Equal(new[]
         {
-            "Datalogic ABC123 ABC123 ", "Honeywell 4711 4711 ]E0", "Pritatro SN42 SN42 ", "Cipherlab LOC-7 LOC-7 ",
+            "Datalogic ABC123 ABC123 ", "Honeywell 4711 4711 ]E0", "Motorola SN42 SN42 ", "Cipherlab LOC-7 LOC-7 ",
             "Datalogic D1 D1 ",
         }, scanners.Scans);
     }
@@ -90,13 +90,13 @@ public class ScannerReceiverTests
         var gs1 = "10LOT1" + Gs + "21SN9";
 
         context.SendBroadcast(Datalogic(gs1, "GS1-128"));
-        context.SendBroadcast(Pritatro(gs1, "LABEL-TYPE-EAN128"));
+        context.SendBroadcast(Motorola(gs1, "LABEL-TYPE-EAN128"));
         context.SendBroadcast(Cipherlab(gs1, "GS1-128"));
         context.SendBroadcast(Honeywell(gs1, "]C1"));
 
         Assert.Equal(new[]
         {
-            $"Datalogic 10LOT121SN9 {gs1} ]C1", $"Pritatro 10LOT121SN9 {gs1} ]C1",
+            $"Datalogic 10LOT121SN9 {gs1} ]C1", $"Motorola 10LOT121SN9 {gs1} ]C1",
             $"Cipherlab 10LOT121SN9 {gs1} ]C1", $"Honeywell {gs1} {gs1} ]C1",
         }, scanners.Scans);
     }
@@ -108,8 +108,8 @@ public class ScannerReceiverTests
         var context = Application.Context;
 
         // what the app itself broadcasts to the scanners reaches no receiver
-        context.SendBroadcast(new Intent(PritatroScannerBroadcastReceiver.SoftScanTrigger)
-            .PutExtra(PritatroScannerBroadcastReceiver.ExtraData, "START_SCANNING"));
+        context.SendBroadcast(new Intent(MotorolaScannerBroadcastReceiver.SoftScanTrigger)
+            .PutExtra(MotorolaScannerBroadcastReceiver.ExtraData, "START_SCANNING"));
         scanners.Honeywell.ClaimScanner(context);
         // a Honeywell scan without version, one without data, and a Datalogic intent without a barcode
         context.SendBroadcast(Honeywell("4711", "]E0", version: 0));
@@ -118,8 +118,8 @@ public class ScannerReceiverTests
         // each receiver handed another vendor's intent
         scanners.Datalogic.OnReceive(context, Datalogic("X", "CODE128").SetAction(CipherlabScannerBroadcastReceiver.IntentAction));
         scanners.Honeywell.OnReceive(context, Honeywell("X", "]E0").SetAction(DatalogicBroadcastReceiver.IntentAction));
-        scanners.Pritatro.OnReceive(context, Pritatro("X", "LABEL-TYPE-CODE128").SetAction(HonyeWellBroadcastReceiver.IntentAction));
-        scanners.Cipherlab.OnReceive(context, Cipherlab("X", "Code 39").SetAction(PritatroScannerBroadcastReceiver.IntentAction));
+        scanners.Motorola.OnReceive(context, Motorola("X", "LABEL-TYPE-CODE128").SetAction(HonyeWellBroadcastReceiver.IntentAction));
+        scanners.Cipherlab.OnReceive(context, Cipherlab("X", "Code 39").SetAction(MotorolaScannerBroadcastReceiver.IntentAction));
 
         Assert.Empty(scanners.Scans);
     }

@@ -24,7 +24,7 @@ namespace Motoscan.Activities;
 public class ActivityIdentificationScreen : AppCompatActivity
 {
     public static int RequestCode = 600;
-    private readonly PritatroScannerBroadcastReceiver _zebraBroadcastReceiver = new();
+    private readonly MotorolaScannerBroadcastReceiver _zebraBroadcastReceiver = new();
     private readonly DatalogicBroadcastReceiver _datalogicScannerBroadcastReceiver = new();
     private readonly CipherlabScannerBroadcastReceiver _cipherlabScannerBroadcastReceiver = new();
     private readonly HonyeWellBroadcastReceiver _honeywellScannerBroadcastReceiver = new();
@@ -197,8 +197,8 @@ public class ActivityIdentificationScreen : AppCompatActivity
     private void StartBarcodeScanner()
     {
         Intent intent = new Intent();
-        intent.SetAction(PritatroScannerBroadcastReceiver.SoftScanTrigger);
-        intent.PutExtra(PritatroScannerBroadcastReceiver.ExtraData, "START_SCANNING");
+        intent.SetAction(MotorolaScannerBroadcastReceiver.SoftScanTrigger);
+        intent.PutExtra(MotorolaScannerBroadcastReceiver.ExtraData, "START_SCANNING");
         SendBroadcast(intent);
     }
 
@@ -321,8 +321,8 @@ public class ActivityIdentificationScreen : AppCompatActivity
     private void StartZebraScanner()
     {
         _zebraBroadcastReceiver.ScanDataReceived += OnScanDataReceived;
-        IntentFilter intentFilter = new IntentFilter(PritatroScannerBroadcastReceiver.IntentAction);
-        intentFilter.AddCategory(PritatroScannerBroadcastReceiver.IntentCategory);
+        IntentFilter intentFilter = new IntentFilter(MotorolaScannerBroadcastReceiver.IntentAction);
+        intentFilter.AddCategory(MotorolaScannerBroadcastReceiver.IntentCategory);
         Android.App.Application.Context.RegisterReceiver(_zebraBroadcastReceiver, intentFilter);
     }
 }

@@ -27,7 +27,7 @@ public class RegistrationActivity : AppCompatActivity
     public static string MenuGuid = "RegistrationActivity.MENUGUID";
     private const int TakePhotoRequestCode = 2000;
 
-    private readonly PritatroScannerBroadcastReceiver _zebraBroadcastReceiver = new();
+    private readonly MotorolaScannerBroadcastReceiver _zebraBroadcastReceiver = new();
     private readonly DatalogicBroadcastReceiver _datalogicScannerBroadcastReceiver = new();
     private readonly CipherlabScannerBroadcastReceiver _cipherlabScannerBroadcastReceiver = new();
     private readonly HonyeWellBroadcastReceiver _honeywellScannerBroadcastReceiver = new();
@@ -287,7 +287,7 @@ public class RegistrationActivity : AppCompatActivity
     protected override void OnResume()
     {
         base.OnResume();
-        StartScanner(_zebraBroadcastReceiver, PritatroScannerBroadcastReceiver.IntentAction, PritatroScannerBroadcastReceiver.IntentCategory);
+        StartScanner(_zebraBroadcastReceiver, MotorolaScannerBroadcastReceiver.IntentAction, MotorolaScannerBroadcastReceiver.IntentCategory);
         StartScanner(_datalogicScannerBroadcastReceiver, DatalogicBroadcastReceiver.IntentAction, DatalogicBroadcastReceiver.IntentCategory);
         StartScanner(_cipherlabScannerBroadcastReceiver, CipherlabScannerBroadcastReceiver.IntentAction, CipherlabScannerBroadcastReceiver.IntentCategory);
         StartScanner(_honeywellScannerBroadcastReceiver, HonyeWellBroadcastReceiver.IntentAction, HonyeWellBroadcastReceiver.IntentCategory);

@@ -7,14 +7,14 @@ namespace Motoscan.Receivers;
 internal class DatalogicBroadcastReceiver : BroadcastReceiver
 {
 
-    private static string SOURCE_TAG = "com.pritatrosolutions.emdk.datawedge.source";
+    private static string SOURCE_TAG = "com.motorolasolutions.emdk.datawedge.source";
     private static string LABEL_TYPE_TAG = "com.datalogic.decode.intentwedge.barcode_type";
     private static string DATA_STRING_TAG = "com.datalogic.decode.intentwedge.barcode_string";
     private static string DATA_STRING_DATA = "com.datalogic.decode.intentwedge.barcode_data";
     public static string IntentAction = "com.datalogic.decodewedge.decode_action";
     public static string IntentCategory = "com.datalogic.decodewedge.decode_category";
-    public static string SoftScanTrigger = "com.pritatrosolutions.emdk.datawedge.api.ACTION_SOFTSCANTRIGGER";
-    public static string ExtraData = "com.pritatrosolutions.emdk.datawedge.api.EXTRA_PARAMETER";
+    public static string SoftScanTrigger = "com.motorolasolutions.emdk.datawedge.api.ACTION_SOFTSCANTRIGGER";
+    public static string ExtraData = "com.motorolasolutions.emdk.datawedge.api.EXTRA_PARAMETER";
 
     public event EventHandler<ScannerEventArgs> ScanDataReceived;
 

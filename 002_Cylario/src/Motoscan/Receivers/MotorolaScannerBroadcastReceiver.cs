@@ -4,15 +4,15 @@ using System;
 namespace Motoscan.Receivers;
 
 [BroadcastReceiver(Enabled = true, Exported = false)]
-internal class PritatroScannerBroadcastReceiver : BroadcastReceiver
+internal class MotorolaScannerBroadcastReceiver : BroadcastReceiver
 {
-    private static string SOURCE_TAG = "com.pritatrosolutions.emdk.datawedge.source";
-    private static string LABEL_TYPE_TAG = "com.pritatrosolutions.emdk.datawedge.label_type";
-    private static string DATA_STRING_TAG = "com.pritatrosolutions.emdk.datawedge.data_string";
-    public static string IntentAction = "com.pritatrosolutions.datawedge.decode_action";
+    private static string SOURCE_TAG = "com.motorolasolutions.emdk.datawedge.source";
+    private static string LABEL_TYPE_TAG = "com.motorolasolutions.emdk.datawedge.label_type";
+    private static string DATA_STRING_TAG = "com.motorolasolutions.emdk.datawedge.data_string";
+    public static string IntentAction = "com.motorolasolutions.datawedge.decode_action";
     public static string IntentCategory = "android.intent.category.DEFAULT";
-    public static string SoftScanTrigger = "com.pritatrosolutions.emdk.datawedge.api.ACTION_SOFTSCANTRIGGER";
-    public static string ExtraData = "com.pritatrosolutions.emdk.datawedge.api.EXTRA_PARAMETER";
+    public static string SoftScanTrigger = "com.motorolasolutions.emdk.datawedge.api.ACTION_SOFTSCANTRIGGER";
+    public static string ExtraData = "com.motorolasolutions.emdk.datawedge.api.EXTRA_PARAMETER";
 
     public event EventHandler<ScannerEventArgs> ScanDataReceived;
 
