@@ -15,7 +15,7 @@ public class ScannerReceiverTests
     {
         public readonly List<string> Scans = new();
         public readonly DatalogicBroadcastReceiver Datalogic = new();
-        public readonly HonyeWellBroadcastReceiver Honeywell = new();
+        public readonly HoneywellBroadcastReceiver Honeywell = new();
         public readonly MotorolaScannerBroadcastReceiver Motorola = new();
         public readonly CipherlabScannerBroadcastReceiver Cipherlab = new();
 
@@ -26,7 +26,7 @@ public class ScannerReceiverTests
             Motorola.ScanDataReceived += (s, e) => Add("Motorola", e);
             Cipherlab.ScanDataReceived += (s, e) => Add("Cipherlab", e);
             Register(Datalogic, DatalogicBroadcastReceiver.IntentAction, DatalogicBroadcastReceiver.IntentCategory);
-            Register(Honeywell, HonyeWellBroadcastReceiver.IntentAction, null);
+            Register(Honeywell, HoneywellBroadcastReceiver.IntentAction, null);
             Register(Motorola, MotorolaScannerBroadcastReceiver.IntentAction, MotorolaScannerBroadcastReceiver.IntentCategory);
             Register(Cipherlab, CipherlabScannerBroadcastReceiver.IntentAction, CipherlabScannerBroadcastReceiver.IntentCategory);
         }
@@ -52,7 +52,7 @@ public class ScannerReceiverTests
         .PutExtra("com.datalogic.decode.intentwedge.barcode_string", data)
         .PutExtra("com.datalogic.decode.intentwedge.barcode_type", type);
 
-    static Intent Honeywell(string data, string aim, int version = 1) => new Intent(HonyeWellBroadcastReceiver.IntentAction)
+    static Intent Honeywell(string data, string aim, int version = 1) => new Intent(HoneywellBroadcastReceiver.IntentAction)
         .PutExtra("version", version).PutExtra("data", data).PutExtra("aimId", aim);
 
     static Intent Motorola(string data, string labelType) => new Intent(MotorolaScannerBroadcastReceiver.IntentAction)
@@ -118,7 +118,7 @@ public class ScannerReceiverTests
         // each receiver handed another vendor's intent
         scanners.Datalogic.OnReceive(context, Datalogic("X", "CODE128").SetAction(CipherlabScannerBroadcastReceiver.IntentAction));
         scanners.Honeywell.OnReceive(context, Honeywell("X", "]E0").SetAction(DatalogicBroadcastReceiver.IntentAction));
-        scanners.Motorola.OnReceive(context, Motorola("X", "LABEL-TYPE-CODE128").SetAction(HonyeWellBroadcastReceiver.IntentAction));
+        scanners.Motorola.OnReceive(context, Motorola("X", "LABEL-TYPE-CODE128").SetAction(HoneywellBroadcastReceiver.IntentAction));
         scanners.Cipherlab.OnReceive(context, Cipherlab("X", "Code 39").SetAction(MotorolaScannerBroadcastReceiver.IntentAction));
 
         Assert.Empty(scanners.Scans);

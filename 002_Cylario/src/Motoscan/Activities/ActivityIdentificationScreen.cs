@@ -27,7 +27,7 @@ public class ActivityIdentificationScreen : AppCompatActivity
     private readonly MotorolaScannerBroadcastReceiver _zebraBroadcastReceiver = new();
     private readonly DatalogicBroadcastReceiver _datalogicScannerBroadcastReceiver = new();
     private readonly CipherlabScannerBroadcastReceiver _cipherlabScannerBroadcastReceiver = new();
-    private readonly HonyeWellBroadcastReceiver _honeywellScannerBroadcastReceiver = new();
+    private readonly HoneywellBroadcastReceiver _honeywellScannerBroadcastReceiver = new();
     private bool _scannerStarted;
     TextInputLayout _textInputLayout;
     AppCompatEditText _appCompatEditText;
@@ -215,7 +215,7 @@ public class ActivityIdentificationScreen : AppCompatActivity
         {
             StopZebraScanner();
             StopDatalogicScanner();
-            StopCiperlabScanner();
+            StopCipherlabScanner();
         }
         catch
         {
@@ -255,7 +255,7 @@ public class ActivityIdentificationScreen : AppCompatActivity
         }
     }
 
-    private void StopCiperlabScanner()
+    private void StopCipherlabScanner()
     {
         try
         {
@@ -298,7 +298,7 @@ public class ActivityIdentificationScreen : AppCompatActivity
     private void StartHoneywellScanner()
     {
         _honeywellScannerBroadcastReceiver.ScanDataReceived += OnScanDataReceived;
-        IntentFilter intentFilter = new IntentFilter(HonyeWellBroadcastReceiver.IntentAction);
+        IntentFilter intentFilter = new IntentFilter(HoneywellBroadcastReceiver.IntentAction);
         Android.App.Application.Context.RegisterReceiver(_honeywellScannerBroadcastReceiver, intentFilter);
     }
 

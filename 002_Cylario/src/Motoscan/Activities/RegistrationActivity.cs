@@ -30,7 +30,7 @@ public class RegistrationActivity : AppCompatActivity
     private readonly MotorolaScannerBroadcastReceiver _zebraBroadcastReceiver = new();
     private readonly DatalogicBroadcastReceiver _datalogicScannerBroadcastReceiver = new();
     private readonly CipherlabScannerBroadcastReceiver _cipherlabScannerBroadcastReceiver = new();
-    private readonly HonyeWellBroadcastReceiver _honeywellScannerBroadcastReceiver = new();
+    private readonly HoneywellBroadcastReceiver _honeywellScannerBroadcastReceiver = new();
 
     private IMenuSetting _menuSetting;
     private readonly List<IFieldSetting> _fields = new();
@@ -290,7 +290,7 @@ public class RegistrationActivity : AppCompatActivity
         StartScanner(_zebraBroadcastReceiver, MotorolaScannerBroadcastReceiver.IntentAction, MotorolaScannerBroadcastReceiver.IntentCategory);
         StartScanner(_datalogicScannerBroadcastReceiver, DatalogicBroadcastReceiver.IntentAction, DatalogicBroadcastReceiver.IntentCategory);
         StartScanner(_cipherlabScannerBroadcastReceiver, CipherlabScannerBroadcastReceiver.IntentAction, CipherlabScannerBroadcastReceiver.IntentCategory);
-        StartScanner(_honeywellScannerBroadcastReceiver, HonyeWellBroadcastReceiver.IntentAction, HonyeWellBroadcastReceiver.IntentCategory);
+        StartScanner(_honeywellScannerBroadcastReceiver, HoneywellBroadcastReceiver.IntentAction, HoneywellBroadcastReceiver.IntentCategory);
         _zebraBroadcastReceiver.ScanDataReceived += OnScanDataReceived;
         _datalogicScannerBroadcastReceiver.ScanDataReceived += OnScanDataReceived;
         _cipherlabScannerBroadcastReceiver.ScanDataReceived += OnScanDataReceived;

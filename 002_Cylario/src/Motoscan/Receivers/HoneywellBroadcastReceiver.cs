@@ -4,7 +4,7 @@ using System;
 namespace Motoscan.Receivers;
 
 [BroadcastReceiver(Enabled = true, Exported = false)]
-internal class HonyeWellBroadcastReceiver : BroadcastReceiver
+internal class HoneywellBroadcastReceiver : BroadcastReceiver
 {
     private static string DATA_STRING_DATA = "data";
     private static string AIM = "aimId";
