@@ -6,12 +6,12 @@ namespace Cylario.Utilities
     {
         private static string RemoveCharsExceptFirstInstance(string source,string remove)
         {
-            var indexOfFirstInstanceOfDot = source.IndexOf(remove, System.StringComparison.Ordinal);
+            var indexOfFirstInstance = source.IndexOf(remove, System.StringComparison.Ordinal);
             string firstChunck="", lastChunck="";
-            if (indexOfFirstInstanceOfDot != -1)
+            if (indexOfFirstInstance != -1)
             {
-                firstChunck = source.Substring (0, indexOfFirstInstanceOfDot + remove.Length);
-                lastChunck = source.Substring (indexOfFirstInstanceOfDot + remove.Length);
+                firstChunck = source.Substring (0, indexOfFirstInstance + remove.Length);
+                lastChunck = source.Substring (indexOfFirstInstance + remove.Length);
                 return firstChunck + lastChunck.Replace (remove, "");
             }
             return firstChunck + lastChunck;
@@ -19,9 +19,9 @@ namespace Cylario.Utilities
 
         public static string ReplaceExceptFirst(string text, string search, string replace)
         {
-            var indexOfFirstInstanceOfDot = text.IndexOf(search, System.StringComparison.Ordinal);
-            if (indexOfFirstInstanceOfDot<0)return text;
-            var indexLastChunck = indexOfFirstInstanceOfDot + search.Length;
+            var indexOfFirstInstance = text.IndexOf(search, System.StringComparison.Ordinal);
+            if (indexOfFirstInstance<0)return text;
+            var indexLastChunck = indexOfFirstInstance + search.Length;
             string firstChunk = text.Substring(0,indexLastChunck);
             string lastChunk = text.Substring (indexLastChunck).Replace (search, replace);
             return firstChunk + lastChunk;

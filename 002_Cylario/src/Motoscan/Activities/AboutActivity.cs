@@ -41,13 +41,13 @@ namespace Motoscan.Activities
             SetSupportActionBar(_supporttoolbar);
             SupportActionBar.SetDisplayHomeAsUpEnabled(true);
 
-            TextView textViewDateUpload = FindViewById<TextView>(Resource.Id.textViewLink);
-            textViewDateUpload.MovementMethod = LinkMovementMethod.Instance;
-            UrlSpanNoUnderline.RemoveUnderlines((SpannableString)textViewDateUpload.TextFormatted);
+            TextView linkTextView = FindViewById<TextView>(Resource.Id.textViewLink);
+            linkTextView.MovementMethod = LinkMovementMethod.Instance;
+            UrlSpanNoUnderline.RemoveUnderlines((SpannableString)linkTextView.TextFormatted);
 
-            textViewDateUpload = FindViewById<TextView>(Resource.Id.textViewLink1);
-            textViewDateUpload.MovementMethod = LinkMovementMethod.Instance;
-            UrlSpanNoUnderline.RemoveUnderlines((SpannableString)textViewDateUpload.TextFormatted);
+            linkTextView = FindViewById<TextView>(Resource.Id.textViewLink1);
+            linkTextView.MovementMethod = LinkMovementMethod.Instance;
+            UrlSpanNoUnderline.RemoveUnderlines((SpannableString)linkTextView.TextFormatted);
 
             TimerReset.Interval = 6000;
             TimerReset.Enabled = true;
@@ -56,18 +56,18 @@ namespace Motoscan.Activities
                 TimerReset.Stop();
                 exportPress = 0;
             };
-            textViewDateUpload.Click += (s, e) =>
+            linkTextView.Click += (s, e) =>
             {
             };
 
-            textViewDateUpload = FindViewById<TextView>(Resource.Id.textViewUserDefinedEulaLink);
-            textViewDateUpload.Click += (sender, e) =>
+            linkTextView = FindViewById<TextView>(Resource.Id.textViewUserDefinedEulaLink);
+            linkTextView.Click += (sender, e) =>
             {
                 EulaDialog.ShowEula(true, this);
             };
 
-            textViewDateUpload = FindViewById<TextView>(Resource.Id.textViewLicenses);
-            textViewDateUpload.Click += (sender, e) =>
+            linkTextView = FindViewById<TextView>(Resource.Id.textViewLicenses);
+            linkTextView.Click += (sender, e) =>
             {
                 AndroidX.Fragment.App.FragmentTransaction ft = SupportFragmentManager.BeginTransaction();
                 AndroidX.Fragment.App.Fragment prev = SupportFragmentManager.FindFragmentByTag("licensesDialogFragment");

@@ -53,8 +53,8 @@ public class ActivityIdentificationScreen : AppCompatActivity
         {
             OpenMainActivity();
         };
-        var syssttng = MotoscanApplication.MotoscanInstance.LookupDatabase.GetSysSettings();
-        _textViewTitle.Text = syssttng.IdentificationScreenCaption;
+        var sysSettings = MotoscanApplication.MotoscanInstance.LookupDatabase.GetSysSettings();
+        _textViewTitle.Text = sysSettings.IdentificationScreenCaption;
         _appCompatEditText.RequestFocus();
 
         _btn.Visibility = ViewStates.Gone;
