@@ -74,7 +74,7 @@ public class StartTests : IDisposable
     {
         _device.Start(_data);
         _device.Run("button positive");
-        typeof(Motoscan.Preferences.Motoscan).GetField("_logOutMinutes", BindingFlags.Instance | BindingFlags.NonPublic)
+        typeof(Motoscan.Preferences.Motoscan).GetField("_logOutMilliseconds", BindingFlags.Instance | BindingFlags.NonPublic)
             .SetValue(MotoscanApplication.MotoscanInstance, 500);
         Assert.Contains("textView3: \"Demo user\"", _device.Run("type appCompatEditText1 1001"));
         Assert.Contains("activity: MainActivity", _device.Run("enter appCompatEditText1"));

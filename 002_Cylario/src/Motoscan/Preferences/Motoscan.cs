@@ -32,7 +32,7 @@ namespace Motoscan.Preferences
         public Account Account { get; }
         public Logging Logging { get; }
         public CommunicationService Service { get; }
-        private int _logOutMinutes = 5 * 60 * 1000;
+        private int _logOutMilliseconds = 5 * 60 * 1000;
 
         public Motoscan(Context context)
         {
@@ -111,7 +111,7 @@ namespace Motoscan.Preferences
             _logoutTimeTask = new LogOutTimerTask();
             _logoutTimeTask.LogOut += LogoutTimeTask_LogOut;
 
-            _logoutTimer.Schedule(_logoutTimeTask, _logOutMinutes);
+            _logoutTimer.Schedule(_logoutTimeTask, _logOutMilliseconds);
         }
 
         private void LogoutTimeTask_LogOut(object sender, EventArgs e)
@@ -223,7 +223,7 @@ namespace Motoscan.Preferences
                 if (LookupDatabase.GetSysSettings().EnableIdentificationScreen)
                 {
                     _logOutTimerEnabled = LookupDatabase.GetSysSettings().EnableIdentificationScreenTimeout;
-                    _logOutMinutes = LookupDatabase.GetSysSettings().IdentificationScreenTimeout * 60 * 1000;
+                    _logOutMilliseconds = LookupDatabase.GetSysSettings().IdentificationScreenTimeout * 60 * 1000;
                 }
                 else
                 {
