@@ -40,8 +40,7 @@ namespace Motoscan
 
         public static MainFragment NewInstance()
         {
-            MainFragment fragment = new MainFragment {Arguments = new Bundle()};
-            return fragment;
+            return new MainFragment {Arguments = new Bundle()};
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)

@@ -39,8 +39,7 @@ namespace Cylario.Activities
         {
             var item = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.message_center_item_layout, parent, false);
 
-            var vh = new MessageCenterCollectionViewHolder(item, OnClick);
-            return vh;
+            return new MessageCenterCollectionViewHolder(item, OnClick);
         }
 
         public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)

@@ -176,7 +176,7 @@ namespace Cylario.Repositories
         public void CleanupLogMessages(int maxCount)
         {
                 string sql = "delete from message_center where _id not in (select _id from message_center order by _id desc limit ?)";
-                int count = _db.Execute(sql, maxCount);
+                _db.Execute(sql, maxCount);
         }
 
         public void DeleteAllMessages()

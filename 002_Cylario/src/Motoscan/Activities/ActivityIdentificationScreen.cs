@@ -133,8 +133,7 @@ public class ActivityIdentificationScreen : AppCompatActivity
 
     private bool ValidFileName(string fileName)
     {
-        var bRes = !string.IsNullOrEmpty(fileName) && fileName.IndexOfAny(Path.GetInvalidFileNameChars()) < 0;
-        return bRes;
+        return !string.IsNullOrEmpty(fileName) && fileName.IndexOfAny(Path.GetInvalidFileNameChars()) < 0;
     }
 
 

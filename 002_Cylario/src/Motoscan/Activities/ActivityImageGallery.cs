@@ -168,9 +168,7 @@ public class ImageGalleryAdapter : RecyclerView.Adapter
 
         View photoView = inflater.Inflate(Resource.Layout.item_photo, parent, false);
 
-        MyViewHolder myViewHolder = new MyViewHolder(photoView, context, _photosList);
-
-        return myViewHolder;
+        return new MyViewHolder(photoView, context, _photosList);
     }
 
     public override int ItemCount

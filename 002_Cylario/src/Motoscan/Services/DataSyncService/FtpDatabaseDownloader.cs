@@ -29,11 +29,10 @@ internal class FtpDatabaseDownloader : IRegistrationDatabaseDownloaderService
 
     public async Task<DatabaseVersionId> GetDatabaseIdAsync()
     {
-        var databaseId = await Task.Run(() =>
+        return await Task.Run(() =>
         {
             return GetDatabaseId();
         });
-        return databaseId;
     }
 
     /// <summary>
