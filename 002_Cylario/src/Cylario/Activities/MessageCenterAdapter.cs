@@ -66,8 +66,8 @@ namespace Cylario.Activities
 
             vh.Caption.Text = item.Text;
             string defaultString = "{0} {1}"; 
-            var dateTime = string.Format(defaultString, Convert.ToString(item.CreationDateTimeUtc.ToLocalTime().ToShortDateString(), CultureInfo.CurrentCulture), Convert.ToString(item.CreationDateTimeUtc.ToLocalTime().ToShortTimeString(), CultureInfo.CurrentCulture));
-            vh.UploadDate.Text = Convert.ToString(dateTime, CultureInfo.CurrentCulture);
+            var dateTime = string.Format(defaultString, item.CreationDateTimeUtc.ToLocalTime().ToShortDateString(), item.CreationDateTimeUtc.ToLocalTime().ToShortTimeString());
+            vh.UploadDate.Text = dateTime;
         }
 
         public override int ItemCount

@@ -10,7 +10,7 @@ namespace Cylario.Utilities
         {
             var connectivityManager = (ConnectivityManager)context.GetSystemService(Context.ConnectivityService);
             
-            if ((int)Build.VERSION.SdkInt >= 23)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.M)
             {
                 var activeNetwork = connectivityManager.ActiveNetwork;
                 if (activeNetwork == null)

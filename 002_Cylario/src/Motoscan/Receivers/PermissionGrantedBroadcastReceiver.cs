@@ -28,7 +28,7 @@ internal class PermissionGrantedBroadcastReceiver : BroadcastReceiver
     public static void SendPermissionGranted(Context context, int requestCode)
     {
         Intent intent = new Intent(PermissionGrantedBroadcastReceiver.IntentAction);
-        intent.PutExtra("Request_code", Convert.ToInt32(requestCode));
+        intent.PutExtra("Request_code", requestCode);
         context.SendBroadcast(intent);
 
     }
