@@ -4,7 +4,6 @@ using AndroidX.RecyclerView.Widget;
 using Cylario.Repositories;
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using Android.Content;
 using Android.Graphics;
 
