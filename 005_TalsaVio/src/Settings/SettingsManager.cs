@@ -206,7 +206,7 @@ namespace TalsaVio.Settings
                     foreach (XmlNode settingNode in
                         document.SelectNodes(Constants.XmlMasterNode + "/" + Constants.XmlGatewaySetting + "/*"))
                     {
-                        var gWtSetting = Compression.GatewaySettingFactory.CreateGatewaySetting(settingNode, key);
+                        var gWtSetting = GatewaySettingFactory.CreateGatewaySetting(settingNode, key);
                         if (gWtSetting != null)
                             _gatewaySettings.Add(gWtSetting);
                     }

@@ -1,10 +1,9 @@
 using System.Xml;
 using TalsaVio;
 using TalsaVio.XML;
-using TalsaVio.Settings.Gateway;
 using System;
 
-namespace Compression
+namespace TalsaVio.Settings.Gateway
 {
 
     internal class GatewaySettingFactory
