@@ -190,7 +190,7 @@ namespace TalsaVio.Settings
 
             // Read General Setting
             GeneralSetting =
-                    Compression.GeneralSettingFactory.CreateGeneralSetting(node, "");
+                    GeneralSettingFactory.CreateGeneralSetting(node, "");
 
             if (GeneralSetting != null)
             {

@@ -2,9 +2,8 @@ using System;
 using System.Xml;
 using TalsaVio;
 using TalsaVio.Settings;
-using TalsaVio.Settings.General;
 
-namespace Compression
+namespace TalsaVio.Settings.General
 {
     internal class GeneralSettingFactory
     {
