@@ -217,7 +217,7 @@ namespace TalsaVio.Settings
                     _menuSettings.Clear();
                     foreach (XmlNode settingNode in menuSettingDataNode)
                     {
-                        var menuSetting = Compression.MenuSettingFactory.CreateMenuSetting(settingNode, key);
+                        var menuSetting = MenuSettingFactory.CreateMenuSetting(settingNode, key);
                         if (menuSetting != null)
                             _menuSettings.Add(menuSetting);
                     }

@@ -50,7 +50,7 @@ namespace TalsaVio.Settings.Menu
     }
 }
 
-namespace Compression
+namespace TalsaVio.Settings.Menu
 {
     internal static class MenuGraphicSettingFactory
     {

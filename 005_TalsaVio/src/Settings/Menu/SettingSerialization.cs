@@ -271,7 +271,7 @@ namespace TalsaVio.Settings.Menu
                 }
             }
 
-            var graphicSett = Compression.MenuGraphicSettingFactory.CreateGraphicSetting(node.SelectSingleNode("MenuGraphic"), key);
+            var graphicSett = MenuGraphicSettingFactory.CreateGraphicSetting(node.SelectSingleNode("MenuGraphic"), key);
             if (graphicSett != null)
                 MenuGraphicSetting = graphicSett;
 
@@ -627,7 +627,7 @@ namespace TalsaVio.Settings.Menu
                 }
             }
             
-            var sett = Compression.MenuGraphicSettingFactory.CreateGraphicSetting(node.SelectSingleNode("MenuGraphic"), key);
+            var sett = MenuGraphicSettingFactory.CreateGraphicSetting(node.SelectSingleNode("MenuGraphic"), key);
             
             if (sett != null)
                 MenuGraphicSetting = sett;

@@ -1,7 +1,7 @@
 using System.Xml;
-using TalsaVio.Settings.Menu;
+using Compression;
 
-namespace Compression
+namespace TalsaVio.Settings.Menu
 {
 	internal class MenuSettingFactory
 	{
