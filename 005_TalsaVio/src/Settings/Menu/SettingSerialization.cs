@@ -280,7 +280,7 @@ namespace TalsaVio.Settings.Menu
             {
                 foreach (XmlNode fldNode in temp)
                 {
-                    var sett = Compression.FieldSettingFactory.ReadFieldSetting(fldNode, key);
+                    var sett = TalsaVio.Settings.Field.FieldSettingFactory.ReadFieldSetting(fldNode, key);
                     if (sett != null)
                         FieldSettings.Add((TalsaVio.Settings.Field.IBaseFieldSetting)sett);
                 }

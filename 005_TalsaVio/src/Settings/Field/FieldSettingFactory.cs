@@ -1,8 +1,7 @@
 using System.Xml;
 using System;
-using TalsaVio.Settings.Field;
 
-namespace Compression
+namespace TalsaVio.Settings.Field
 {
     internal class FieldSettingFactory
     {
