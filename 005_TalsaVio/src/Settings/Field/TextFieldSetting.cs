@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
 using TalsaVio.Settings.FieldDatasources;
+using TalsaVio.Settings.FieldDataSources;
 using TalsaVio.ADF;
 using TalsaVio.XML;
 using Compression;

@@ -2,9 +2,9 @@ using System.Xml;
 using TalsaVio;
 using TalsaVio.XML;
 using TalsaVio.Settings.FieldDatasources;
-using TalsaVio.Settings.FieldDataSources;
+using Compression;
 
-namespace Compression
+namespace TalsaVio.Settings.FieldDataSources
 {
 	internal class DatasourceFactory
 	{
