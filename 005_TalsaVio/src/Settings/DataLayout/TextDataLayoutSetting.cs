@@ -59,7 +59,7 @@ namespace TalsaVio.Settings.DataLayout
 
 			foreach (XmlNode col in columns)
 			{
-				var colSettings = Compression.LayoutColumnFactory.CreateColumnSetting(col, key);
+				var colSettings = LayoutColumnFactory.CreateColumnSetting(col, key);
 				if (colSettings != null)
 					DataLayoutColumns.Add(colSettings);
 			}

@@ -166,7 +166,7 @@ namespace TalsaVio.Settings.Gateway
 
             foreach (XmlNode xf in node.SelectNodes("importfilenamelayout/" + StrStandardXmlElements.COLUMN))
             {
-                ILayoutColumnSetting lcs = Compression.LayoutColumnFactory.CreateColumnSetting(xf, key);
+                ILayoutColumnSetting lcs = LayoutColumnFactory.CreateColumnSetting(xf, key);
 
                 if (lcs != null)
                     m_FileNameLayout.Add(lcs);

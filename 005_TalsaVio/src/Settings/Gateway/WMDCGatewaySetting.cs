@@ -199,7 +199,7 @@ namespace TalsaVio.Settings.Gateway
 
             foreach (XmlNode columnNode in node.SelectNodes("FileNameLayout/" + StrStandardXmlElements.COLUMN))
             {
-                ILayoutColumnSetting col = Compression.LayoutColumnFactory.CreateColumnSetting(columnNode, key);
+                ILayoutColumnSetting col = LayoutColumnFactory.CreateColumnSetting(columnNode, key);
 
                 if (col != null)
                 {

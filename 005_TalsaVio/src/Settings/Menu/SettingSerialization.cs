@@ -264,7 +264,7 @@ namespace TalsaVio.Settings.Menu
 
             foreach (XmlNode layoutNode in node.SelectNodes("Layout"))
             {
-                var isett = Compression.DataLayoutFactory.CreateDataLayoutSetting(layoutNode, key);
+                var isett = TalsaVio.Settings.DataLayout.DataLayoutFactory.CreateDataLayoutSetting(layoutNode, key);
                 if (isett != null)
                 {
                     LayoutSetting = isett;
@@ -620,7 +620,7 @@ namespace TalsaVio.Settings.Menu
 
             foreach (XmlNode layoutNode in node.SelectNodes("Layout"))
             {
-                var isett = Compression.DataLayoutFactory.CreateDataLayoutSetting(layoutNode, key);
+                var isett = TalsaVio.Settings.DataLayout.DataLayoutFactory.CreateDataLayoutSetting(layoutNode, key);
                 if (isett != null)
                 {
                     LayoutSetting = isett;

@@ -1,9 +1,8 @@
 using System;
 using System.Xml;
-using TalsaVio.Settings.DataLayout;
 using TalsaVio.XML;
 
-namespace Compression
+namespace TalsaVio.Settings.DataLayout
 {
     /// <summary>
     /// Factory class that can create any class that implements the ILayoutColumnSetting interface.
