@@ -90,8 +90,7 @@ namespace TalsaVio.Settings.Menu
         {
             get
             {
-                var menuPages = new List<IMenuPage>();
-                return menuPages;
+                return new List<IMenuPage>();
             }
         }
 
@@ -275,14 +274,14 @@ namespace TalsaVio.Settings.Menu
             if (graphicSett != null)
                 MenuGraphicSetting = graphicSett;
 
-            var temp = node.SelectNodes("Fields/*");
-            if (temp != null)
+            var fieldNodes = node.SelectNodes("Fields/*");
+            if (fieldNodes != null)
             {
-                foreach (XmlNode fldNode in temp)
+                foreach (XmlNode fldNode in fieldNodes)
                 {
                     var sett = TalsaVio.Settings.Field.FieldSettingFactory.ReadFieldSetting(fldNode, key);
                     if (sett != null)
-                        FieldSettings.Add((TalsaVio.Settings.Field.IBaseFieldSetting)sett);
+                        FieldSettings.Add(sett);
                 }
             }
         }
