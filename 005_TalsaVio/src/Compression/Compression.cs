@@ -166,8 +166,8 @@ namespace Compression
 				}
 				else if (blockType == 10)
 				{
-					ScreenPoint[] literalLengths;
-					ScreenPoint[] distanceLengths;
+					HuffmanSymbol[] literalLengths;
+					HuffmanSymbol[] distanceLengths;
 					ReadDynamicLengths(reader, out literalLengths, out distanceLengths);
 					storedRemaining = 0;
 					trees = HuffmanTables.CreateTrees(literalLengths, distanceLengths);
@@ -312,7 +312,7 @@ namespace Compression
 				return distance;
 			}
 
-			private void ReadDynamicLengths(BitReader reader, out ScreenPoint[] literalLengths, out ScreenPoint[] distanceLengths)
+			private void ReadDynamicLengths(BitReader reader, out HuffmanSymbol[] literalLengths, out HuffmanSymbol[] distanceLengths)
 			{
 				int literalCount = reader.ReadBits(5) + 257;
 				int distanceCount = reader.ReadBits(5) + 1;
@@ -325,16 +325,16 @@ namespace Compression
 				}
 				TreeNode codeLengthTree = HuffmanTables.BuildTree(HuffmanTables.CreateSymbols(codeLengths));
 				int[] lengths = ReadCodeLengths(reader, codeLengthTree, literalCount + distanceCount);
-				literalLengths = new ScreenPoint[literalCount];
+				literalLengths = new HuffmanSymbol[literalCount];
 				for (int i = 0; i < literalCount; i++)
 				{
-					literalLengths[i].Y = lengths[i];
+					literalLengths[i].CodeLength = lengths[i];
 				}
 				HuffmanTables.AssignCodes(literalLengths);
-				distanceLengths = new ScreenPoint[distanceCount];
+				distanceLengths = new HuffmanSymbol[distanceCount];
 				for (int i = 0; i < distanceCount; i++)
 				{
-					distanceLengths[i].Y = lengths[i + literalCount];
+					distanceLengths[i].CodeLength = lengths[i + literalCount];
 				}
 				HuffmanTables.AssignCodes(distanceLengths);
 			}

@@ -1,12 +1,12 @@
 namespace Compression
 {
 	/// <summary>
-	/// A Huffman symbol: X holds its code, Y its code length in bits.
+	/// A Huffman symbol: its code and its code length in bits.
 	/// </summary>
-	internal struct ScreenPoint
+	internal struct HuffmanSymbol
 	{
-		internal int X;
+		internal int Code;
 
-		internal int Y;
+		internal int CodeLength;
 	}
 }

@@ -4,8 +4,8 @@ namespace Compression
 {
     internal sealed class HuffmanTables
     {
-        internal static ScreenPoint[] LiteralSymbols;
-        internal static ScreenPoint[] DistanceSymbols;
+        internal static HuffmanSymbol[] LiteralSymbols;
+        internal static HuffmanSymbol[] DistanceSymbols;
         internal static HuffmanTrees Trees;
         internal static readonly int[] CodeLengthOrder;
         internal static readonly int[] LengthBases;
@@ -15,8 +15,8 @@ namespace Compression
 
         static HuffmanTables()
         {
-            LiteralSymbols = new ScreenPoint[288];
-            DistanceSymbols = new ScreenPoint[32];
+            LiteralSymbols = new HuffmanSymbol[288];
+            DistanceSymbols = new HuffmanSymbol[32];
 
             CodeLengthOrder = new int[] { 16, 17, 18, 0, 8, 7, 9, 6, 10, 5, 11, 4, 12, 3, 13, 2, 14, 1, 15 };
 
@@ -56,29 +56,29 @@ namespace Compression
 
             for (int i = 0; i <= 143; i++)
             {
-                LiteralSymbols[i].X = 48 + i;
-                LiteralSymbols[i].Y = 8;
+                LiteralSymbols[i].Code = 48 + i;
+                LiteralSymbols[i].CodeLength = 8;
             }
             for (int i = 144; i <= 255; i++)
             {
-                LiteralSymbols[i].X = 400 + i - 144;
-                LiteralSymbols[i].Y = 9;
+                LiteralSymbols[i].Code = 400 + i - 144;
+                LiteralSymbols[i].CodeLength = 9;
             }
             for (int i = 256; i <= 279; i++)
             {
-                LiteralSymbols[i].X = i - 256;
-                LiteralSymbols[i].Y = 7;
+                LiteralSymbols[i].Code = i - 256;
+                LiteralSymbols[i].CodeLength = 7;
             }
             for (int i = 280; i <= 287; i++)
             {
-                LiteralSymbols[i].X = 192 + i - 280;
-                LiteralSymbols[i].Y = 8;
+                LiteralSymbols[i].Code = 192 + i - 280;
+                LiteralSymbols[i].CodeLength = 8;
             }
 
             for (int i = 0; i <= 31; i++)
             {
-                DistanceSymbols[i].X = i;
-                DistanceSymbols[i].Y = 5;
+                DistanceSymbols[i].Code = i;
+                DistanceSymbols[i].CodeLength = 5;
             }
 
             Trees = CreateTrees(LiteralSymbols, DistanceSymbols);
@@ -99,41 +99,41 @@ namespace Compression
             int cost = 0;
             for (int i = 0; i < literalCounts.Length; i++)
             {
-                cost = cost + literalCounts[i] * LiteralSymbols[i].Y;
+                cost = cost + literalCounts[i] * LiteralSymbols[i].CodeLength;
             }
             for (int i = 0; i < distanceCounts.Length; i++)
             {
-                cost += distanceCounts[i] * DistanceSymbols[i].Y;
+                cost += distanceCounts[i] * DistanceSymbols[i].CodeLength;
             }
             return cost;
         }
 
-        internal static ScreenPoint[] CreateSymbols(int[] lengths)
+        internal static HuffmanSymbol[] CreateSymbols(int[] lengths)
         {
-            ScreenPoint[] symbols = new ScreenPoint[lengths.Length];
+            HuffmanSymbol[] symbols = new HuffmanSymbol[lengths.Length];
             for (int i = 0; i < lengths.Length; i++)
             {
-                symbols[i].Y = lengths[i];
+                symbols[i].CodeLength = lengths[i];
             }
             AssignCodes(symbols);
             return symbols;
         }
 
-        internal static void AssignCodes(ScreenPoint[] symbols)
+        internal static void AssignCodes(HuffmanSymbol[] symbols)
         {
-            int maxLength = symbols[0].Y;
+            int maxLength = symbols[0].CodeLength;
             for (int i = 1; i < symbols.Length; i++)
             {
-                if (maxLength < symbols[i].Y)
+                if (maxLength < symbols[i].CodeLength)
                 {
-                    maxLength = symbols[i].Y;
+                    maxLength = symbols[i].CodeLength;
                 }
             }
 
             int[] lengthCounts = new int[maxLength + 1];
             for (int i = 0; i < symbols.Length; i++)
             {
-                lengthCounts[symbols[i].Y]++;
+                lengthCounts[symbols[i].CodeLength]++;
             }
 
             int[] nextCode = new int[maxLength + 1];
@@ -147,16 +147,16 @@ namespace Compression
 
             for (int i = 0; i < symbols.Length; i++)
             {
-                int length = symbols[i].Y;
+                int length = symbols[i].CodeLength;
                 if (length != 0)
                 {
-                    symbols[i].X = nextCode[length];
+                    symbols[i].Code = nextCode[length];
                     nextCode[length]++;
                 }
             }
         }
 
-        internal static HuffmanTrees CreateTrees(ScreenPoint[] literalSymbols, ScreenPoint[] distanceSymbols)
+        internal static HuffmanTrees CreateTrees(HuffmanSymbol[] literalSymbols, HuffmanSymbol[] distanceSymbols)
         {
             return new HuffmanTrees
             {
@@ -165,13 +165,13 @@ namespace Compression
             };
         }
 
-        internal static TreeNode BuildTree(ScreenPoint[] symbols)
+        internal static TreeNode BuildTree(HuffmanSymbol[] symbols)
         {
             SymbolEntry[] entries = new SymbolEntry[symbols.Length];
             int count = 0;
             for (int i = 0; i < symbols.Length; i++)
             {
-                if (symbols[i].Y <= 0)
+                if (symbols[i].CodeLength <= 0)
                 {
                     continue;
                 }
@@ -195,14 +195,14 @@ namespace Compression
             for (int i = 0; i < count; i++)
             {
                 SymbolEntry entry = entries[i];
-                if (entry.Symbol.Y == depth && entry.Symbol.X == prefix)
+                if (entry.Symbol.CodeLength == depth && entry.Symbol.Code == prefix)
                 {
                     node.IsLeaf = true;
                     node.Value = entry.Index;
                     continue;
                 }
 
-                if (((entry.Symbol.X >> (entry.Symbol.Y - depth - 1)) & 1) != 0)
+                if (((entry.Symbol.Code >> (entry.Symbol.CodeLength - depth - 1)) & 1) != 0)
                 {
                     oneBranch[oneCount++] = entry;
                 }
@@ -463,7 +463,7 @@ namespace Compression
 
         private struct SymbolEntry
         {
-            internal ScreenPoint Symbol;
+            internal HuffmanSymbol Symbol;
             internal ushort Index;
         }
     }
