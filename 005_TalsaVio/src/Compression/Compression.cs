@@ -250,23 +250,23 @@ namespace Compression
 
 			public bool SkipBytes(int count)
 			{
-				byte[] array = new byte[1024];
+				byte[] buffer = new byte[1024];
 				while (count > 0)
 				{
-					int num;
-					if ((num = Read(array, 0, Math.Min(1024, count))) <= 0)
+					int read;
+					if ((read = Read(buffer, 0, Math.Min(1024, count))) <= 0)
 					{
 						break;
 					}
-					count -= num;
+					count -= read;
 				}
 				return count <= 0;
 			}
 
 			public void DiscardAll()
 			{
-				byte[] array = new byte[1024];
-				while (Read(array, 0, 1024) > 0)
+				byte[] buffer = new byte[1024];
+				while (Read(buffer, 0, 1024) > 0)
 				{
 				}
 			}
@@ -440,8 +440,8 @@ namespace Compression
 
 			internal void ReadBytes(byte[] buffer, int offset, int count)
 			{
-				int num = stream.Read(buffer, offset, count);
-				Position += num << 3;
+				int read = stream.Read(buffer, offset, count);
+				Position += read << 3;
 			}
 		}
 
@@ -463,14 +463,12 @@ namespace Compression
 
 			internal void WriteByte(byte value)
 			{
-				byte[] array = buffer;
-				int num = position++;
-				byte b = value;
+				int index = position++;
 				if (position >= WindowSize)
 				{
 					position = 0;
 				}
-				array[num] = b;
+				buffer[index] = value;
 				TotalWritten++;
 			}
 
