@@ -16,8 +16,8 @@ namespace TalsaVio.Settings
         public const string XmlMenuType = "xsi:type";
         public const string XmlSchemaInstance = "http://www.w3.org/2001/XMLSchema-instance";
         public const string XmlTimeAndDate = "TimeAndDateMenu";
-        public const string Xml_DiaTitle = "DialogTitle";
-        public const string AdfTtl = "MenuTitle";
+        public const string Xml_DialogTitle = "DialogTitle";
+        public const string XmlMenuTitle = "MenuTitle";
         public const string XmlMenuGuid = "MenuGuid";
         public const string Xml_MenuShow = "Show";
 

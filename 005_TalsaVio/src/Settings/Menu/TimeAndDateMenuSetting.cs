@@ -87,9 +87,9 @@ namespace TalsaVio.Settings.Menu
             writer.WriteStartElement(Constants.XmlMenuDataEntry);
             writer.WriteAttributeString("xsi", "type", Constants.XmlSchemaInstance,
                 Constants.XmlTimeAndDate);
-            xmlEncrypt.WriteElementString(Constants.Xml_DiaTitle, DialogTitle, key);
+            xmlEncrypt.WriteElementString(Constants.Xml_DialogTitle, DialogTitle, key);
             xmlEncrypt.WriteElementString("Identifier", Identifier, key);
-            xmlEncrypt.WriteElementString(Constants.AdfTtl, MenuTitle, key);
+            xmlEncrypt.WriteElementString(Constants.XmlMenuTitle, MenuTitle, key);
             xmlEncrypt.WriteElementString(Constants.XmlMenuGuid, MenuGuid, key);
             xmlEncrypt.WriteElementString(Constants.Xml_MenuShow,Show.ToString(),key);
 
@@ -103,9 +103,9 @@ namespace TalsaVio.Settings.Menu
             FieldSettings.Clear();
             key = "";
 
-            DialogTitle = VelvimexXmlEncryptedReader.ReadElement(node, Constants.Xml_DiaTitle, "", key);
+            DialogTitle = VelvimexXmlEncryptedReader.ReadElement(node, Constants.Xml_DialogTitle, "", key);
             Identifier = VelvimexXmlEncryptedReader.ReadElement(node, "Identifier", "", key);
-            MenuTitle = VelvimexXmlEncryptedReader.ReadElement(node, Constants.AdfTtl, "", key);
+            MenuTitle = VelvimexXmlEncryptedReader.ReadElement(node, Constants.XmlMenuTitle, "", key);
             MenuGuid = VelvimexXmlEncryptedReader.ReadElement(node, Constants.XmlMenuGuid, Guid.NewGuid().ToString(), key);
             Show = VelvimexXmlEncryptedReader.ReadElement(node, Constants.Xml_MenuShow, false, key);
 
