@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using System.Xml;
-using TalsaVio.Security.Cryptography;
 
 namespace TalsaVio.XML
 {
@@ -32,14 +31,11 @@ namespace TalsaVio.XML
 		public void WriteElement(string element, bool value)
 		{
 
-			var dummyInstance = new AESHelper();
 			_xmlWriter.WriteElementString(element, Convert.ToString(value));
 		}
 
 		public void WriteElement(string element, int value)
 		{
-			var dummyInstance = new AESHelper();
-
 			_xmlWriter.WriteElementString(element, Convert.ToString(value));
 		}
 
