@@ -7,7 +7,7 @@ namespace TalsaVio.Settings.Field
     {
         public static IFieldSetting ReadFieldSetting(XmlNode node, string key)
         {
-            string type = TalsaVio.XML.VelvimexXmlReader.ReadAttribute(node, "Type", "").ToLower().ToLower();
+            string type = TalsaVio.XML.VelvimexXmlReader.ReadAttribute(node, "Type", "").ToLower();
 
             switch (type)
             {

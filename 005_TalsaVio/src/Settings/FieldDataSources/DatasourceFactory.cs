@@ -10,9 +10,7 @@ namespace TalsaVio.Settings.FieldDataSources
 	{
 		public static IFieldDatasourceSetting CreateDatasourceSetting (XmlNode node, string key)
 		{
-			string valueType = TalsaVio.XML.VelvimexXmlReader.ReadAttribute(node, "value_type", "").ToLower ();
-
-			string datasourceType = valueType.ToLower ();
+			string datasourceType = TalsaVio.XML.VelvimexXmlReader.ReadAttribute(node, "value_type", "").ToLower ();
 
 			if (datasourceType == StringTable.Lookup (31400))
 			{

@@ -10,7 +10,6 @@ namespace TalsaVio.Settings.Gateway
     {
         public static IGatewaySetting CreateGatewaySetting(XmlNode node, string key)
         {
-            IGatewaySetting result = null;
             string deviceOs = TalsaVio.XML.VelvimexXmlReader.ReadAttribute(node, "deviceos", "").ToLower();
 
             switch (deviceOs)
@@ -31,7 +30,7 @@ namespace TalsaVio.Settings.Gateway
                     return dgs;
             }
 
-            return result;
+            return null;
         }
     }
 }
